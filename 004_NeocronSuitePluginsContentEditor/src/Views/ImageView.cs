@@ -1,0 +1,15 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace NeocronSuite.Plugins.ContentEditor.Views
+{
+    public class ImageView : ViewBase
+    {
+        /// <summary>
+        /// Both keys are built from the runtime type, so a subclass has to supply resources under
+        /// its own type with these names.
+        /// </summary>
+        protected override object DefaultStyleKey => new ComponentResourceKey(GetType(), "ImageView");
+        protected override object ItemContainerDefaultStyleKey => new ComponentResourceKey(GetType(), "ImageViewItem");
+    }
+}
