@@ -123,6 +123,13 @@ namespace NeocronSuite.Plugins.ContentEditor
                     CommunicationManager.CreateView("Item Editor", weaponEditorView, Icon, string.Empty, true);
                 },
                 0);
+            CommunicationManager.CreateRibbonButton(CommunicationManager.GeneralTab(), "NPC Editor", Icon,
+                x =>
+                {
+                    NpcEditorView npcEditorView = new NpcEditorView();
+                    CommunicationManager.CreateView("NPC Editor", npcEditorView, Icon, string.Empty, true);
+                },
+                0);
         }
 
         public override void Stop()

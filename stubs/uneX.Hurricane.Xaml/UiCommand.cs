@@ -37,7 +37,7 @@ namespace uneX.Hurricane.Xaml
     {
     }
 
-    public class UiCommandEventArgs<T> : EventArgs
+    public class UiCommandEventArgs<T> : System.EventArgs
     {
         public UiCommandEventArgs(T parameter)
         {

@@ -2,10 +2,10 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using uneX.Hurricane.Attributes;
+using uneX.Hurricane.InterOp.Reflection;
 
 namespace uneX.Hurricane
 {
@@ -26,16 +26,7 @@ namespace uneX.Hurricane
         {
             foreach (var assembly in assemblies)
             {
-                Type[] types;
-                try
-                {
-                    types = assembly.GetTypes();
-                }
-                catch (ReflectionTypeLoadException e)
-                {
-                    types = e.Types.Where(t => t != null).ToArray();
-                }
-                foreach (var type in types)
+                foreach (var type in AssemblyLoader.GetTypes(assembly))
                 {
                     foreach (var attribute in type.GetCustomAttributes(typeof(DefaultImplementationOfAttribute), false).Cast<DefaultImplementationOfAttribute>())
                     {
@@ -80,7 +71,7 @@ namespace uneX.Hurricane
 
         private static void ScanProgramFolder()
         {
-            var folder = Path.GetDirectoryName((Assembly.GetEntryAssembly() ?? typeof(IoC).Assembly).Location);
+            var folder = AssemblyLoader.ProgramFolder;
             lock (ScannedFolders)
             {
                 if (folder == null || !ScannedFolders.Add(folder))
@@ -88,19 +79,7 @@ namespace uneX.Hurricane
                     return;
                 }
             }
-            var assemblies = new List<Assembly>();
-            foreach (var file in Directory.GetFiles(folder, "*.dll").Concat(Directory.GetFiles(folder, "*.exe")))
-            {
-                try
-                {
-                    assemblies.Add(Assembly.LoadFrom(file));
-                }
-                catch (Exception)
-                {
-                    // not a managed assembly
-                }
-            }
-            Scan(assemblies);
+            Scan(AssemblyLoader.Load(folder, "*.dll", "*.exe"));
         }
 
         private class Registration
@@ -118,14 +97,5 @@ namespace uneX.Hurricane
 
             public object Resolve() => _instanceType == InstanceType.SingletonInstance ? _singleton.Value : Activator.CreateInstance(_type, true);
         }
-    }
-
-    /// <summary>
-    /// How the container hands out a registered type.
-    /// </summary>
-    public enum InstanceType
-    {
-        NewInstance,
-        SingletonInstance
     }
 }

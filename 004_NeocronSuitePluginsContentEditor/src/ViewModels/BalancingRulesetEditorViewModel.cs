@@ -16,7 +16,6 @@ using NeocronSuite.Contracts.Messages;
 using NeocronSuite.Core;
 using NeocronSuite.Core.EventArgs;
 using NeocronSuite.Core.Messages;
-using NeocronSuite.Core.Statics;
 using NeocronSuite.Core.ViewModels;
 using uneX.Hurricane;
 using uneX.Hurricane.Extensions;

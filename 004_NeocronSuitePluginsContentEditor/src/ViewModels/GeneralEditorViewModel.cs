@@ -21,7 +21,6 @@ using NeocronSuite.Core.Messages;
 using NeocronSuite.Core.ViewModels;
 using uneX.Hurricane.InterOp.Reflection;
 using uneX.Hurricane.Xaml;
-using NeocronSuite.Core.Statics;
 using NeocronSuite.Core.EventArgs;
 using Neocron.Pegasus.Data.Extensions;
 using Keys = System.Windows.Forms.Keys;

@@ -16,7 +16,6 @@ using NeocronSuite.Core;
 using NeocronSuite.Core.EventArgs;
 using NeocronSuite.Core.Helpers;
 using NeocronSuite.Core.Messages;
-using NeocronSuite.Core.Statics;
 using NeocronSuite.Core.ViewModels;
 using NeocronSuite.Plugins.ContentEditor.Settings;
 using NeocronSuite.Plugins.ContentEditor.Views;

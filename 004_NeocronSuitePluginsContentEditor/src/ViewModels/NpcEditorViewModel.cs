@@ -11,7 +11,6 @@ using NeocronSuite.Contracts.Ui;
 using NeocronSuite.Core;
 using NeocronSuite.Core.EventArgs;
 using NeocronSuite.Core.Messages;
-using NeocronSuite.Core.Statics;
 using NeocronSuite.Core.Timers;
 using NeocronSuite.Core.ViewModels;
 using uneX.Hurricane;

@@ -1,6 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 
+// The styles under ImageView's keys live in Themes/Generic.xaml.
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+
 namespace NeocronSuite.Plugins.ContentEditor.Views
 {
     public class ImageView : ViewBase

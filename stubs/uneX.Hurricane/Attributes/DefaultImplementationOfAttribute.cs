@@ -13,4 +13,13 @@ namespace uneX.Hurricane.Attributes
 
         public InstanceType InstanceType { get; set; }
     }
+
+    /// <summary>
+    /// How the container hands out a registered type.
+    /// </summary>
+    public enum InstanceType
+    {
+        NewInstance,
+        SingletonInstance
+    }
 }
