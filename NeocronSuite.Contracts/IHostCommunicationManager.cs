@@ -1,7 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using System.Windows;
-using System.Windows.Media;
 using NeocronSuite.Contracts.Logging;
 using NeocronSuite.Contracts.Messages;
 using NeocronSuite.Contracts.Ui;
@@ -17,9 +15,10 @@ namespace NeocronSuite.Contracts
     public interface IHostCommunicationManager
     {
         /// <summary>
-        /// Shows <paramref name="view"/> as a document of the main window's dock manager.
+        /// Shows <paramref name="view"/> (a WPF element) as a document of the main window's dock
+        /// manager; <paramref name="icon"/> is an image source.
         /// </summary>
-        DockManagerPaneViewModel CreateView(string title, FrameworkElement view, ImageSource icon, string toolTip = null, bool canClose = true);
+        DockManagerPaneViewModel CreateView(string title, object view, object icon, string toolTip = null, bool canClose = true);
 
         /// <summary>
         /// The ribbon tab that the plugins share.
@@ -30,7 +29,7 @@ namespace NeocronSuite.Contracts
         /// Adds a button to the group at <paramref name="groupIndex"/> of the tab; the action gets
         /// the command parameter.
         /// </summary>
-        void CreateRibbonButton(IRibbonTabRepresentation tab, string label, ImageSource icon, Action<object> action, int groupIndex = 0);
+        void CreateRibbonButton(IRibbonTabRepresentation tab, string label, object icon, Action<object> action, int groupIndex = 0);
 
         void Log(string message, LogLevel logLevel = LogLevel.Info);
 

@@ -22,6 +22,11 @@ namespace NeocronSuite.Core
         /// </summary>
         public event EventHandler<LoginHasChangedEventArgs> LoginHasChanged;
 
+        /// <summary>
+        /// Raised by every <see cref="IsSessionValid"/> with its outcome.
+        /// </summary>
+        public event EventHandler<SessionVerifiationEventArgs> SessionVerified;
+
         public void Login(string account, string password)
         {
             SetSession(() => NeocronBackend.SessionManagement.Login(account, password));
@@ -50,7 +55,9 @@ namespace NeocronSuite.Core
         /// </summary>
         public bool IsSessionValid()
         {
-            return IsLoggedIn && NeocronBackend.SessionManagement.IsSessionValid(CurrentSession.Token);
+            var isValid = IsLoggedIn && NeocronBackend.SessionManagement.IsSessionValid(CurrentSession.Token);
+            SessionVerified?.Invoke(this, new SessionVerifiationEventArgs(CurrentSession, isValid));
+            return isValid;
         }
 
         private void SetSession(Func<SessionDetails> login)

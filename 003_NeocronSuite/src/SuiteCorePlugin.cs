@@ -145,6 +145,8 @@ namespace NeocronSuite
             // layout load failure. Expect many Warning entries.
             AppDomain.CurrentDomain.FirstChanceException += CurrentDomain_FirstChanceException;
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
+
+            LoadLayout(BootStrapper.MainWindow.DockManager);
         }
 
         private void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
@@ -163,6 +165,7 @@ namespace NeocronSuite
         /// </summary>
         public void Stop()
         {
+            SaveLayout(BootStrapper.MainWindow.DockManager);
         }
 
         /// <summary>

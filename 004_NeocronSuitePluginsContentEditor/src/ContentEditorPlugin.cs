@@ -172,7 +172,7 @@ namespace NeocronSuite.Plugins.ContentEditor
                             // building the view does not undo Processed.
                             Statics.ExecuteInUiThread(() =>
                             {
-                                ActorViewer actorViewer = new ActorViewer { DataContext = new ActorViewerViewModel { ModelData = openFileContentMessage.Content, FileName = openFileContentMessage.FileContextMessage.FileName } };
+                                ActorViewer.ActorViewer actorViewer = new ActorViewer.ActorViewer { DataContext = new ActorViewerViewModel { ModelData = openFileContentMessage.Content, FileName = openFileContentMessage.FileContextMessage.FileName } };
                                 CommunicationManager.CreateView("Actor Viewer - " + openFileContentMessage.Name, actorViewer, Icon, string.Empty, true);
                             }, DispatcherPriority.Background);
                             openFileContentMessage.State = PluginMessageTypeState.Processed;

@@ -7,6 +7,7 @@ using NeocronSuite.Core.Messages;
 using NeocronSuite.Plugins.VirtualFileSystemExplorer.Services;
 using NeocronSuite.Plugins.VirtualFileSystemExplorer.View;
 using Xceed.Wpf.AvalonDock;
+using PluginEnums = NeocronSuite.Contracts.PluginEnums;
 using uneX.Hurricane.Xaml;
 
 namespace NeocronSuite.Plugins.VirtualFileSystemExplorer

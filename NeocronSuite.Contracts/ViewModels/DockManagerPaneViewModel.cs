@@ -1,5 +1,3 @@
-using System.Windows;
-using System.Windows.Media;
 using uneX.Hurricane.Xaml;
 
 namespace NeocronSuite.Contracts.ViewModels
@@ -22,9 +20,9 @@ namespace NeocronSuite.Contracts.ViewModels
             }
         }
 
-        public FrameworkElement Content { get; set; }
+        public object Content { get; set; }
 
-        public ImageSource Icon { get; set; }
+        public object Icon { get; set; }
 
         public string ToolTip { get; set; }
 

@@ -16,6 +16,7 @@ namespace NeocronSuite.Services
     using NeocronSuite.Contracts;
     using NeocronSuite.Contracts.Logging;
     using NeocronSuite.Contracts.Messages;
+    using PluginEnums = NeocronSuite.Contracts.PluginEnums;
     using NeocronSuite.Core;
     using NeocronSuite.Core.Helpers;
     using NeocronSuite.Core.Messages;

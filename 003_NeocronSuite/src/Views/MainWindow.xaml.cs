@@ -6,7 +6,6 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using NeocronSuite.Contracts.InterProcessCommunication;
 using NeocronSuite.ViewModels;
-using NeocronSuite.Services.HostCommunication;
 using uneX.Hurricane.Baseclasses;
 using uneX.Hurricane.CoreExtensions;
 using uneX.Hurricane.InterOp.WinApi.Structs;

@@ -161,6 +161,8 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
         public ActorViewer()
         {
             InitializeComponent();
+            // The model bytes come from the view model, and loading them opens the model.
+            SetBinding(ActorDataProperty, nameof(ActorViewerViewModel.ModelData));
             DataContextChanged += ActorViewer_DataContextChanged;
 
             // 50 ms per tick at one degree per tick gives a full turn in about 18 seconds.

@@ -25,6 +25,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
             {
                 _ammo = value; ;
                 Notify("Ammo");
+                Notify("SelectedShotType");
             }
         }
         public ObservableCollection<AmmoViewModel2> AvailableAmmo
@@ -105,6 +106,8 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
             set
             {
                 _damage = value;
+                if (value?.DamageDefinition != null && Definition != null)
+                    Definition.DamageId = value.DamageDefinition.Identifier;
                 Notify("Damage");
             }
         }

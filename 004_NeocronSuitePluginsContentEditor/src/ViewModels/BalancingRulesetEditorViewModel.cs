@@ -20,6 +20,7 @@ using NeocronSuite.Core.ViewModels;
 using uneX.Hurricane;
 using uneX.Hurricane.Extensions;
 using uneX.Hurricane.Xaml;
+using PluginEnums = NeocronSuite.Contracts.PluginEnums;
 
 namespace NeocronSuite.Plugins.ContentEditor.ViewModels
 {

@@ -72,6 +72,8 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
 
         public DynamicScriptEditorViewModel()
         {
+            // Empty until the backend answers, so messages and Add never meet a missing list.
+            DynamicScripts = new ObservableCollection<DynamicScriptViewModel>();
             ServerSelectedCommand = new UiCommand();
             ServerSelectedCommand.OnExecution += ServerSelectedCommand_OnExecution;
             AddCommand = new UiCommand();

@@ -16,7 +16,6 @@ using Neocron.Pegasus.Data.DefinitionDatabase.DefinitionDtos.DTOReader.Helper;
 using Neocron.Pegasus.Media.UserInterface.Xaml;
 using NeocronSuite.Contracts.Ui;
 using NeocronSuite.Contracts.Ui.Representations;
-using NeocronSuite.Core.Expressions;
 using NeocronSuite.Core.Messages;
 using NeocronSuite.Core.ViewModels;
 using uneX.Hurricane.InterOp.Reflection;

@@ -226,11 +226,10 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
                     p.WaitForExit();
 
                     // The edited data is read back only after the editor process exits, then
-                    // resent to the host as a new HandleContent request with state None.
+                    // written back into the file it was opened from (resent as a HandleContent
+                    // request it would only open the world editor again).
                     openContenMessage.Content = File.ReadAllBytes(worldDatFile);
-                    openContenMessage.State = PluginMessageTypeState.None;
-                    openContenMessage.Type = PluginMessageType.HandleContent;
-                    RequestAction(openContenMessage);
+                    HostCommunicationManager.SaveContent(openContenMessage, _contentEditorPlugin);
 
                     // Temp files are removed only after the content has been read back; the
                     // terrain file exists only when terrain bytes were found.

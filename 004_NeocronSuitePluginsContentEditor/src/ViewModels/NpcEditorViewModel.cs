@@ -11,7 +11,6 @@ using NeocronSuite.Contracts.Ui;
 using NeocronSuite.Core;
 using NeocronSuite.Core.EventArgs;
 using NeocronSuite.Core.Messages;
-using NeocronSuite.Core.Timers;
 using NeocronSuite.Core.ViewModels;
 using uneX.Hurricane;
 using uneX.Hurricane.Xaml;
@@ -117,7 +116,8 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
                 var loadModelSettings = new FileIoMessage
                 {
                     Type = PluginMessageType.IO,
-                    FileName = new ModelSettingMap().FileName
+                    FileName = new ModelSettingMap().FileName,
+                    Action = IoActionType.Read
                 };
 
                 RequestAction(loadNpc);

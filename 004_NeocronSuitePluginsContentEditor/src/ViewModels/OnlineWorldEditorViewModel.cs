@@ -18,6 +18,9 @@ using NeocronSuite.Core.ViewModels;
 
 namespace NeocronSuite.Plugins.ContentEditor.ViewModels
 {
+    // Inside the namespace so that "Services" names Core's services, not this plugin's folder.
+    using Services = NeocronSuite.Core.Services;
+
     /// <summary>
     /// Lists worlds for one server chosen from the infrastructure's retail and test servers, and
     /// resolves a display name for each world.

@@ -15,6 +15,9 @@ using NeocronSuite.Core.ViewModels;
 
 namespace NeocronSuite.Plugins.ContentEditor.ViewModels
 {
+    // Inside the namespace so that "Services" names Core's services, not this plugin's folder.
+    using Services = NeocronSuite.Core.Services;
+
     /// <summary>
     /// One world instance row in the list. UpdateFromWorld fills it from a backend World; the
     /// commands then send that same World object back to the server named in Server.

@@ -9,5 +9,10 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.Settings {
         public string StandardPath { get; set; }
         public VirtualSystemType VirtualSystemType { get; set; }
         public string TargetSection { get; set; }
+
+        /// <summary>
+        /// The online storage's address offered by the chooser: the backend on this machine.
+        /// </summary>
+        public string OnlineStorageAddress { get; set; } = "net.tcp://localhost:8081/VirtualFileSystemService";
     }
 }

@@ -29,7 +29,7 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.View
             FolderBrowserDialog dlg = new FolderBrowserDialog();
             var r = dlg.ShowDialog();
             // Any other dialog result is taken as a selection, even if SelectedPath is empty.
-            if (r == DialogResult.Abort || r == DialogResult.Cancel)
+            if (r == System.Windows.Forms.DialogResult.Abort || r == System.Windows.Forms.DialogResult.Cancel)
             {
                 this.Close();
                 return;
@@ -45,7 +45,7 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.View
             this.VirtualFileSystemType = VirtualSystemType.Remote;
             // InputBox returns an empty string, not null, when cancelled, so the caller gets
             // Remote with an empty address.
-            this.VirtualFileSystemPath = Interaction.InputBox("Enter web address (backend)", "Open Online Storage", "net.tcp://backend.example:8081/VirtualFileSystemService");
+            this.VirtualFileSystemPath = Interaction.InputBox("Enter web address (backend)", "Open Online Storage", Core.Helpers.SettingsManager.GetSettings<Settings.VirtualFileSystemSettings>().OnlineStorageAddress);
             this.Close();
         }
 

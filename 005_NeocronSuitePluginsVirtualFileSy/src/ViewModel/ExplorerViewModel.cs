@@ -445,6 +445,7 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.ViewModel
                     {
                         Name = Path.GetFileName(virtualFile),
                         Source = _virtualFileSystemExplorerPlugin,
+                        Content = data,
                         FileContextMessage = fileIoMessage,
                         Type = PluginMessageType.Handle,
                         VirtualFileSystemContext = MountedFileSystem.FileSystem,
