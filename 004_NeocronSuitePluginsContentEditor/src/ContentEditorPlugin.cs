@@ -278,8 +278,8 @@ namespace NeocronSuite.Plugins.ContentEditor
         /// <summary>
         /// Returns a menu caption for endings this plugin offers, or null if it doesn't handle the
         /// message. Endings are checked in order and the first match wins, so ".tiff" can never
-        /// match the ".tif" check. Some endings offered here (.dat, .def, .ini, .ncabt) have no
-        /// branch in HandlePluginMessage.
+        /// match the ".tif" check. Some endings offered here (.dat, .def, .ini, .ncabt) are opened
+        /// by MainViewModel.ProcessMessage, which HandlePluginMessage calls first.
         /// </summary>
         public override CanHandleRequestResult CanHandleMessage(INeocronSuitePluginMessage pluginMessage)
         {

@@ -11,6 +11,7 @@ namespace NeocronSuite.Contracts.PluginEnums
         /// </summary>
         None = 0,
         Handling,
+        HandlingFinished,
         Unprocessed,
 
         /// <summary>
@@ -22,7 +23,6 @@ namespace NeocronSuite.Contracts.PluginEnums
         Handled = Success,
         Processed = Success,
         Closed = Success,
-        HandlingFinished = Success,
 
         /// <summary>
         /// The handler tried and failed; the message's Exception may say why.

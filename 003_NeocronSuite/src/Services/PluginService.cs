@@ -110,6 +110,7 @@ namespace NeocronSuite.Services
 
         private void CreateStandardTab(HostCommunicationManager hostCommunicationManager)
         {
+            hostCommunicationManager.GeneralTab();
         }
 
         private void externalTypeLoader_HasInstanceLoaded(object sender, TypeLoadedEventArgs<INeocronSuitePlugin> e)

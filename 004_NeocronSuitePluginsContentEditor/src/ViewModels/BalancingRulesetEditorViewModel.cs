@@ -107,6 +107,9 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
 
 
             _mainViewModel = mainViewModel;
+            // The choices offered for a damage rule's target and effect.
+            DamageTargets = DamageEnumStatics.DamageTargets;
+            TempEffects = DamageEnumStatics.TempEffects;
             SearchCommand = new UiCommand();
             SearchCommand.OnExecution += SearchCommand_OnExecution;
 

@@ -145,9 +145,6 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
                     && characterDefinitions != null && characterDefinitions.Count > 0)
                 {
                     ConvertToViewModel(Npcs, npcDefinitions, characterDefinitions, modelSettings);
-                    // The snapshot is taken when this callback runs; rows added later by the
-                    // background UI dispatch in ConvertToViewModel are not in it.
-                    _loadedNpcs = new ObservableCollection<NpcViewModel>(Npcs);
                 }
 
             }, "Loading NPC data...", false);
@@ -191,6 +188,8 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
 
                     HostCommunicationManager.SetStatus(string.Format("{1} / {2} - Npc '{0}' loaded.", vm.Name, index + 1, viewModels.Count));
                 }
+                // The full set for searching, taken once every row is in.
+                _loadedNpcs = new ObservableCollection<NpcViewModel>(viewModels);
             }, DispatcherPriority.Background);
 
             HostCommunicationManager.SetStatus("NPCs loaded.");

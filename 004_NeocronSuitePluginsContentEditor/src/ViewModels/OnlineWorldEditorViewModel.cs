@@ -120,7 +120,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
         {
             var vfsRequestMessage = new FileIoMessage
             {
-                Type = PluginMessageType.Request,
+                Type = PluginMessageType.FileIo,
                 FileName = new WorldMap().FileName,
                 Action = IoActionType.Read
             };
