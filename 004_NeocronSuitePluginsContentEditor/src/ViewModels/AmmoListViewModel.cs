@@ -178,8 +178,10 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
             // The new entry goes into the shared definitions first, so later calls see its id as
             // taken.
             EditorViewModel.DamageDefinitions.Add(newDamage);
-            Damage=new DamageSetupViewModel();
-            Damage.UpdateFromDto(newDamage);
+            var damage = new DamageSetupViewModel();
+            damage.UpdateFromDto(newDamage);
+            // Set once filled, so the setter links the ammo to the new damage.
+            Damage = damage;
         }
 
         private string _name;

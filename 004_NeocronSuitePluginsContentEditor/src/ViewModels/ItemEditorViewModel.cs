@@ -107,7 +107,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
         /// </summary>
         private ItemViewModel CreateItemViewModel(Item item)
         {
-            return new ItemViewModel { VirtualFileSystem = _fileSystem, EditorViewModel = this, Item = item };
+            return new ItemViewModel { VirtualFileSystem = _fileSystem, EditorViewModel = this, Composer = new DefinitionComposer(_fileSystem), Item = item };
         }
 
         /// <summary>

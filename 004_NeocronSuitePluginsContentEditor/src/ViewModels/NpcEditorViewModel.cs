@@ -116,8 +116,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
                 var loadModelSettings = new FileIoMessage
                 {
                     Type = PluginMessageType.IO,
-                    FileName = new ModelSettingMap().FileName,
-                    Action = IoActionType.Read
+                    FileName = new ModelSettingMap().FileName
                 };
 
                 RequestAction(loadNpc);

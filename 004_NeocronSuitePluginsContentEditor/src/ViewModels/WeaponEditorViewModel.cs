@@ -22,7 +22,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
 {
     /// <summary>
     /// Behind the weapon editor: the weapons of the active file system's definition pool with
-    /// their ammo and damages, a search over them and their export to Excel.
+    /// their ammo and damages, a search over them, saving and their export to Excel.
     /// </summary>
     public class WeaponEditorViewModel : ManagedViewModel<WeaponEditorViewModel>
     {
@@ -40,6 +40,8 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
             AvailableDamages = new ObservableCollection<DamageSetupViewModel>();
             ExportCommand = new UiCommand();
             ExportCommand.OnExecution += ExportCommand_OnExecution;
+            SaveCommand = new UiCommand();
+            SaveCommand.OnExecution += SaveCommand_OnExecution;
             LoadWeapons();
         }
 
@@ -88,6 +90,8 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
         public ObservableCollection<DamageSetupViewModel> AvailableDamages { get; private set; }
 
         public UiCommand ExportCommand { get; }
+
+        public UiCommand SaveCommand { get; }
 
         private void LoadWeapons()
         {
@@ -191,6 +195,23 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
                 }
                 PopupMessage($"{rows.Count} weapons exported.");
             }, null, "Exporting weapons...");
+        }
+
+        /// <summary>
+        /// Ammo and damage edits are made on the pool's definitions; this writes them (and the
+        /// weapons) back into the file system.
+        /// </summary>
+        private void SaveCommand_OnExecution(object sender, UiCommandEventArgs<object> e)
+        {
+            if (_fileSystem == null)
+                return;
+            DoBusyAction(() =>
+            {
+                _poolService.Persist(typeof(Weapon), _fileSystem);
+                _poolService.Persist(typeof(Ammo), _fileSystem);
+                _poolService.Persist(typeof(Damage), _fileSystem);
+                PopupMessage("Weapons saved.");
+            }, null, "Saving weapons...");
         }
 
         protected override void ApplicationIsClosing(AppClosingEventArgs appClosingEventArgs)

@@ -42,7 +42,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
         /// built again on every read.
         /// </summary>
         public IEnumerable<IDamageInformationViewModel> Damages =>
-            AmmoList.AvailableAmmo.Where(ammo => ammo.Damage != null)
+            AmmoList.AvailableAmmo.Where(ammo => ammo.Damage?.DamageDefinition != null)
                 .Select(ammo => ammo.Damage.DamageDefinition).Distinct()
                 .Select(damage =>
                 {

@@ -184,6 +184,8 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.Services {
             // back to the UI thread. A local path that is missing would throw at mfs.FileSystem.
             System.Threading.ThreadPool.QueueUserWorkItem(c => {
                 var mfs = OpenStorage(dlg.VirtualFileSystemPath, dlg.VirtualFileSystemType, "Default", syncronous: true);
+                // Reads and requests go to the default store, so the first store opened becomes it.
+                if (GetActiveFileSystem() == null) SetDefault(mfs);
                 ExecuteInUiThread(() =>
                                       _virtualFileSystemExplorerPlugin.CommunicationManager.CreateView(mfs.FileSystem.BasePath,
                                                                                                        new View.ExplorerView {DataContext = mfs.ExplorerViewModel},
