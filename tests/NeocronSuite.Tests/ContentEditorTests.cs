@@ -1,0 +1,107 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Neocron.Pegasus.Data.DefinitionDatabase;
+using Neocron.Pegasus.Data.DefinitionDatabase.DefinitionDtos;
+using Neocron.Pegasus.Data.DefinitionDatabase.Maps;
+using Neocron.Pegasus.Game.GamePlay;
+using Neocron.Pegasus.IO;
+using NeocronSuite.Core.Messages;
+using NeocronSuite.Plugins.ContentEditor.ActorViewer;
+using NeocronSuite.Plugins.ContentEditor.ViewModels;
+using uneX.Hurricane;
+using Xunit;
+
+namespace NeocronSuite.Tests
+{
+    /// <summary>
+    /// The content editors' view models take the plugin's main view model, which cannot be built
+    /// without WPF; the jobs below do not use it, so null stands for it.
+    /// </summary>
+    [Collection(StaticsCollection.Name)]
+    public class ContentEditorTests
+    {
+        /// <summary>
+        /// Job 27: a definition file of the active file system opened in the general editor, an
+        /// entry added and saved back into the file.
+        /// </summary>
+        [Fact]
+        public void DefinitionFileIsEditedAndSavedBack()
+        {
+            var folder = Directory.CreateTempSubdirectory().FullName;
+            using (new SuiteScope())
+            {
+                try
+                {
+                    var file = Path.Combine(folder, "defs", "weaponfamilies.def");
+                    Directory.CreateDirectory(Path.GetDirectoryName(file));
+                    File.WriteAllText(file, "Identifier\tIsActive\tName\r\n1\tTrue\tRifles\r\n5\tFalse\tPistols\r\n");
+                    var fileSystem = new LocalVirtualFileSystem { BasePath = folder };
+                    var message = new HandleContentMessage { Name = "weaponfamilies.def", ContentType = "weaponfamilies.def", VirtualFileSystemContext = fileSystem };
+                    var entries = IoC.Get<IDefinitionPoolService>().GetEntriesByMapType(typeof(WeaponFamilyMap), fileSystem);
+                    var editor = new GeneralEditorViewModel(entries, message, new DefinitionService().GetDefinitionDatabaseByMap(new WeaponFamilyMap()), null);
+
+                    editor.AddCommand.Execute(null);
+                    ((WeaponFamily)editor.SelectedItem).Name = "Cannons";
+                    editor.SaveCommand.Execute(null);
+
+                    Assert.True(SuiteScope.Until(() => File.ReadAllText(file).Contains("Cannons")));
+                    Assert.EndsWith("6\tTrue\tCannons\r\n", File.ReadAllText(file));
+                }
+                finally
+                {
+                    Directory.Delete(folder, true);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Job 28: a slot added to a family of the rule set takes the smallest free slot number.
+        /// </summary>
+        [Fact]
+        public void RuleSetSlotIsAdded()
+        {
+            using (new SuiteScope())
+            {
+                var family = new WeaponFamilyRuleSet { DamageSlotSets = { new DamageSlot { SlotId = 1 }, new DamageSlot { SlotId = 2 }, new DamageSlot { SlotId = 4 } } };
+                var editor = new BalancingRulesetEditorViewModel(null) { SelectedFamilyRuleSet = family };
+
+                editor.AddSlotCommand.Execute(null);
+
+                Assert.Equal(new[] { 1, 2, 4, 3 }, family.DamageSlotSets.Select(slot => slot.SlotId));
+            }
+        }
+
+        /// <summary>
+        /// Job 24: an actor archive ('VF00' header, 'DT01' directory tree) is read by Vfs, nested
+        /// entries by their full path.
+        /// </summary>
+        [Fact]
+        public void ActorArchiveIsReadByVfs()
+        {
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream, Encoding.ASCII);
+            // Header: signature, version (padded), dispersed, directory offset, data length, end.
+            writer.Write(0x30304656u); writer.Write(0); writer.Write(0u); writer.Write(28); writer.Write(4); writer.Write(0);
+            writer.Write(Encoding.ASCII.GetBytes("GEOM"));
+            writer.Write(0x31305444u); writer.Write(0);
+            Entry(writer, "Body", 0, 0);
+            Entry(writer, "Geometry", 4, 24);
+            writer.Write(0xFFFFFFFFu); writer.Write(0xFFFFFFFFu); // Geometry: no children, no more siblings
+            writer.Write(0xFFFFFFFFu); // Body: no more siblings
+
+            var archive = new Vfs(stream);
+
+            Assert.True(archive.isReady);
+            Assert.Equal("GEOM", Encoding.ASCII.GetString(((MemoryStream)archive.Open("/Body/Geometry")).ToArray()));
+            Assert.Null(archive.Open("/Geometry"));
+        }
+
+        private static void Entry(BinaryWriter writer, string name, int size, int offset)
+        {
+            writer.Write(0u); writer.Write(name.Length + 1); writer.Write(Encoding.ASCII.GetBytes(name + "\0"));
+            writer.Write(0ul); writer.Write(0u); writer.Write(size); writer.Write(offset); writer.Write(0);
+        }
+    }
+}
