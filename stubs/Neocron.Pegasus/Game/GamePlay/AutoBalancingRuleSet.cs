@@ -1,5 +1,6 @@
 // Stand-in for the game data library Neocron.Pegasus (not to be had): the auto-balancing rule set (.ncabt, XML).
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Xml.Serialization;
 using Neocron.Pegasus.Data.DefinitionDatabase.DefinitionDtos;
 using Neocron.Pegasus.Data.Enums;
@@ -9,9 +10,24 @@ namespace Neocron.Pegasus.Game.GamePlay
     /// <summary>
     /// Rules that balance the weapons of families; saved as XML by XmlSerializer.
     /// </summary>
-    public class AutoBalancingRuleSet
+    public class AutoBalancingRuleSet : INotifyPropertyChanged
     {
-        public ObservableCollection<WeaponFamilyRuleSet> WeaponFamilyRuleSets { get; set; } = new ObservableCollection<WeaponFamilyRuleSet>();
+        private ObservableCollection<WeaponFamilyRuleSet> _weaponFamilyRuleSets = new ObservableCollection<WeaponFamilyRuleSet>();
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// Notifies when swapped, as the editor does between the full and the searched list.
+        /// </summary>
+        public ObservableCollection<WeaponFamilyRuleSet> WeaponFamilyRuleSets
+        {
+            get { return _weaponFamilyRuleSets; }
+            set
+            {
+                _weaponFamilyRuleSets = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(WeaponFamilyRuleSets)));
+            }
+        }
     }
 
     /// <summary>
