@@ -95,13 +95,18 @@ namespace NeocronSuite.Core
         }
 
         /// <summary>
-        /// Runs <paramref name="action"/> on the UI thread at <paramref name="priority"/> and waits for it.
+        /// Runs <paramref name="action"/> on the UI thread: queued when called there, waited for
+        /// when called from another thread.
         /// </summary>
         public static void ExecuteInUiThread(Action action, DispatcherPriority priority = DispatcherPriority.Normal)
         {
             if (Dispatcher == null)
             {
                 action();
+            }
+            else if (Dispatcher.CheckAccess())
+            {
+                Dispatcher.BeginInvoke(action, priority);
             }
             else
             {

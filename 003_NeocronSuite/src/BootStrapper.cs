@@ -264,7 +264,7 @@ namespace NeocronSuite
                 if (!progInfo.Exists)
                 {
                     progInfo.Create(desc,
-                        new ProgramVerb("Open", $"{typeof (BootStrapper).Assembly.AssemblyFile()} %1"));
+                        new ProgramVerb("Open", $"\"{typeof (BootStrapper).Assembly.AssemblyFile()}\" \"%1\""));
                 }
             }
             catch (Exception)

@@ -1,7 +1,6 @@
 // Stand-in for the game's backend services (not to be had): the online storage behind Neocron.Pegasus's web file system.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Neocron.Pegasus.IO.VirtualFileSystem;
 using uneX.Hurricane.Attributes;
@@ -26,8 +25,7 @@ namespace NeocronBackend
 
         public byte[] Get(string credentials, string section, string path)
         {
-            return Use(credentials, data => (byte[])(Find(BackendStore.Section(data, section), path)
-                ?? throw new FileNotFoundException($"No file '{path}' in section '{section}'.", path)).Data.Clone());
+            return Use(credentials, data => (byte[])Find(BackendStore.Section(data, section), path)?.Data.Clone());
         }
 
         public void Set(string credentials, string section, string path, byte[] data)

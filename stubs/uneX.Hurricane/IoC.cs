@@ -72,14 +72,15 @@ namespace uneX.Hurricane
         private static void ScanProgramFolder()
         {
             var folder = AssemblyLoader.ProgramFolder;
+            // Scanned under the lock, so a second caller waits for the registrations instead of missing them.
             lock (ScannedFolders)
             {
                 if (folder == null || !ScannedFolders.Add(folder))
                 {
                     return;
                 }
+                Scan(AssemblyLoader.Load(folder, "*.dll", "*.exe"));
             }
-            Scan(AssemblyLoader.Load(folder, "*.dll", "*.exe"));
         }
 
         private class Registration

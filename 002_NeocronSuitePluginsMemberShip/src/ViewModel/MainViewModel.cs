@@ -27,6 +27,8 @@ namespace NeocronSuite.Plugins.MemberShip.ViewModel
         public MainViewModel()
         {
             MemberShipService = new MemberShipService();
+            // The stored key may have logged in before the plugin started.
+            if (Session != null && Session.IsLoggedIn) DoBusyAction(UpdateDetails);
         }
         protected override void ApplicationIsClosing(AppClosingEventArgs appClosingEventArgs)
         {

@@ -29,7 +29,8 @@ namespace uneX.Hurricane.Xaml.Custom.Controls
         protected override void OnMouseDoubleClick(MouseButtonEventArgs e)
         {
             base.OnMouseDoubleClick(e);
-            CommandRelay.Execute(MouseDoubleClickCommand, SelectedItem);
+            // A double-click beside the items selects nothing and runs nothing.
+            if (SelectedItem != null) CommandRelay.Execute(MouseDoubleClickCommand, SelectedItem);
         }
 
         protected override void OnPreviewMouseDown(MouseButtonEventArgs e)

@@ -19,7 +19,8 @@ namespace uneX.Hurricane.InterOp.Reflection
 
         public void Start()
         {
-            var assemblies = AppDomain.CurrentDomain.GetAssemblies().Concat(GetAssemblies()).Distinct();
+            // The searched assemblies come first, so implementations in the program itself are created last.
+            var assemblies = GetAssemblies().Concat(AppDomain.CurrentDomain.GetAssemblies()).Distinct();
             foreach (var type in assemblies.SelectMany(AssemblyLoader.GetTypes))
             {
                 if (!type.IsVisible || type.IsAbstract || type.ContainsGenericParameters || !typeof(T).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
