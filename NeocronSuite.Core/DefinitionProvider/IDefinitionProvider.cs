@@ -14,12 +14,11 @@ namespace NeocronSuite.Core.DefinitionProvider
     }
 
     /// <summary>
-    /// Field a definition search compares: Identifier exactly, Name as a part.
+    /// Field a definition search compares exactly.
     /// </summary>
     public enum SearchWorldDefinitionBy
     {
-        Identifier,
-        Name
+        Identifier
     }
 
     public class WorldDefinitionListResult : BackendResult

@@ -113,9 +113,7 @@ namespace NeocronBackend
         {
             return BackendStore.Call<WorldDefinitionListResult>(token, (data, account) =>
             {
-                var definitions = BackendStore.Section(data, section).WorldDefinitions.Where(d => searchBy == SearchWorldDefinitionBy.Identifier
-                    ? d.Identifier.ToString() == term
-                    : (d.Name ?? "").IndexOf(term ?? "", StringComparison.OrdinalIgnoreCase) >= 0);
+                var definitions = BackendStore.Section(data, section).WorldDefinitions.Where(d => d.Identifier.ToString() == term);
                 return new WorldDefinitionListResult { Worlds = definitions.Select(BackendStore.Copy).ToList() };
             });
         }

@@ -6,7 +6,6 @@ using Neocron.Pegasus.Data.DefinitionDatabase;
 using Neocron.Pegasus.Data.DefinitionDatabase.DefinitionDtos;
 using Neocron.Pegasus.IO.VirtualFileSystem;
 using Neocron.Pegasus.Media.Services.Contracts;
-using NeocronSuite.Contracts.Messages;
 using NeocronSuite.Core.EventArgs;
 using NeocronSuite.Core.Messages;
 using NeocronSuite.Core.ViewModels;

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Windows.Threading;
-using NeocronSuite.Contracts.Messages;
 using NeocronSuite.Core.EventArgs;
 using NeocronSuite.Core.Messages;
 using NeocronSuite.Core.ViewModels;

@@ -10,7 +10,6 @@ using Neocron.Pegasus.Data.DefinitionDatabase;
 using Neocron.Pegasus.Data.DefinitionDatabase.DefinitionDtos;
 using Neocron.Pegasus.Data.Enums;
 using Neocron.Pegasus.IO.VirtualFileSystem;
-using NeocronSuite.Contracts.Messages;
 using NeocronSuite.Core.EventArgs;
 using NeocronSuite.Core.Messages;
 using NeocronSuite.Core.ViewModels;

@@ -1,7 +1,6 @@
 // Stand-in for the docking library Xceed.Wpf.AvalonDock (not served here): the layout tree's elements and containers.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Collections.Specialized;
 using System.Windows.Markup;
 
 namespace Xceed.Wpf.AvalonDock.Layout

@@ -5,7 +5,6 @@ using System.Linq;
 using Neocron.Pegasus.Data.DefinitionDatabase.DefinitionDtos;
 using Neocron.Pegasus.Data.DefinitionDatabase.DefinitionDtos.DTOReader;
 using Neocron.Pegasus.IO.VirtualFileSystem;
-using uneX.Hurricane;
 using uneX.Hurricane.Attributes;
 
 namespace Neocron.Pegasus.Data.DefinitionDatabase

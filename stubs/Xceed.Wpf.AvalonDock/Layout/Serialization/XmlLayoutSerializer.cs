@@ -29,11 +29,6 @@ namespace Xceed.Wpf.AvalonDock.Layout.Serialization
 
         public void Serialize(TextWriter writer) => Write(_manager.Layout).Save(writer);
 
-        public void Serialize(string path)
-        {
-            using (var writer = new StreamWriter(path)) Serialize(writer);
-        }
-
         /// <summary>
         /// Replaces the manager's layout by the one read; contents left without content are dropped.
         /// </summary>
@@ -52,11 +47,6 @@ namespace Xceed.Wpf.AvalonDock.Layout.Serialization
             }
 
             _manager.Layout = root;
-        }
-
-        public void Deserialize(string path)
-        {
-            using (var reader = new StreamReader(path)) Deserialize(reader);
         }
 
         private static XElement Write(LayoutElement element)
