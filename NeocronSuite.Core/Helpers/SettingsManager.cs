@@ -50,7 +50,7 @@ namespace NeocronSuite.Core.Helpers
         {
             lock (LoadedSettings)
             {
-                foreach (var settings in LoadedSettings.Values)
+                foreach (var settings in new List<object>(LoadedSettings.Values))
                 {
                     SaveSettings(settings);
                 }
