@@ -51,10 +51,6 @@ namespace Microsoft.Windows.Controls.Ribbon
             nameof(LargeImageSource), typeof(ImageSource), typeof(RibbonButton),
             new PropertyMetadata(null, (d, e) => ((RibbonButton)d).ShowImage()));
 
-        public static readonly DependencyProperty SmallImageSourceProperty = DependencyProperty.Register(
-            nameof(SmallImageSource), typeof(ImageSource), typeof(RibbonButton),
-            new PropertyMetadata(null, (d, e) => ((RibbonButton)d).ShowImage()));
-
         private readonly Image _image = new Image { Width = 32, Height = 32 };
         private readonly TextBlock _label = new TextBlock { HorizontalAlignment = HorizontalAlignment.Center };
 
@@ -75,12 +71,6 @@ namespace Microsoft.Windows.Controls.Ribbon
             set { SetValue(LargeImageSourceProperty, value); }
         }
 
-        public ImageSource SmallImageSource
-        {
-            get { return (ImageSource)GetValue(SmallImageSourceProperty); }
-            set { SetValue(SmallImageSourceProperty, value); }
-        }
-
-        private void ShowImage() => _image.Source = LargeImageSource ?? SmallImageSource;
+        private void ShowImage() => _image.Source = LargeImageSource;
     }
 }

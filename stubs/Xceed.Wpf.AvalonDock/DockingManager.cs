@@ -16,8 +16,9 @@ using Xceed.Wpf.AvalonDock.Layout;
 namespace Xceed.Wpf.AvalonDock
 {
     /// <summary>
-    /// Shows the items of <see cref="DocumentsSource"/> as tabs (header <c>Title</c>, body
-    /// <c>Content</c>) and keeps a <see cref="LayoutDocument"/> for each in <see cref="Layout"/>.
+    /// Shows the items of <see cref="DocumentsSource"/> as tabs (header <c>Title</c> with a close
+    /// button when <c>CanClose</c>, body <c>Content</c>) and keeps a <see cref="LayoutDocument"/> for
+    /// each in <see cref="Layout"/>; an item inserted with <c>IsActive</c> becomes <see cref="ActiveContent"/>.
     /// </summary>
     [ContentProperty(nameof(Layout))]
     public class DockingManager : ContentControl
@@ -36,7 +37,18 @@ namespace Xceed.Wpf.AvalonDock
         {
             var body = new FrameworkElementFactory(typeof(ContentPresenter));
             body.SetBinding(ContentPresenter.ContentProperty, new Binding("Content"));
-            var tabs = new TabControl { DisplayMemberPath = "Title", ContentTemplate = new DataTemplate { VisualTree = body } };
+            var header = new FrameworkElementFactory(typeof(StackPanel));
+            header.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            var title = new FrameworkElementFactory(typeof(TextBlock));
+            title.SetBinding(TextBlock.TextProperty, new Binding("Title"));
+            header.AppendChild(title);
+            var close = new FrameworkElementFactory(typeof(Button));
+            close.SetValue(ContentControl.ContentProperty, "x");
+            close.SetValue(MarginProperty, new Thickness(6, 0, 0, 0));
+            close.SetBinding(VisibilityProperty, new Binding("CanClose") { Converter = new BooleanToVisibilityConverter(), FallbackValue = Visibility.Collapsed });
+            close.AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler(OnCloseClick));
+            header.AppendChild(close);
+            var tabs = new TabControl { ItemTemplate = new DataTemplate { VisualTree = header }, ContentTemplate = new DataTemplate { VisualTree = body } };
             tabs.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(nameof(DocumentsSource)) { Source = this });
             tabs.SetBinding(Selector.SelectedItemProperty, new Binding(nameof(ActiveContent)) { Source = this, Mode = BindingMode.TwoWay });
             Content = tabs;
@@ -83,6 +95,12 @@ namespace Xceed.Wpf.AvalonDock
         private void OnDocumentsChanged(object sender, NotifyCollectionChangedEventArgs e) => SyncDocuments();
 
         /// <summary>
+        /// A tab's close button takes its item out of <see cref="DocumentsSource"/>, which drops its document.
+        /// </summary>
+        private void OnCloseClick(object sender, RoutedEventArgs e) =>
+            ((IList)DocumentsSource).Remove(((FrameworkElement)sender).DataContext);
+
+        /// <summary>
         /// Drops the documents whose item left <see cref="DocumentsSource"/> and inserts one for each new item.
         /// </summary>
         private void SyncDocuments()
@@ -103,6 +121,9 @@ namespace Xceed.Wpf.AvalonDock
             if (LayoutUpdateStrategy?.BeforeInsertDocument(_layout, document, pane) != true)
                 pane.Children.Add(document);
             LayoutUpdateStrategy?.AfterInsertDocument(_layout, document);
+            // Selected once the tabs hold the new item too: they hear of it after this manager.
+            if (Read(item, "IsActive") == bool.TrueString)
+                Dispatcher.BeginInvoke(new System.Action(() => ActiveContent = item));
         }
 
         private static string Read(object item, string property) =>

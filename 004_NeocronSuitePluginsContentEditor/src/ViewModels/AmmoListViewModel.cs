@@ -178,10 +178,9 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
             // The new entry goes into the shared definitions first, so later calls see its id as
             // taken.
             EditorViewModel.DamageDefinitions.Add(newDamage);
-            var damage = new DamageSetupViewModel();
-            damage.UpdateFromDto(newDamage);
-            // Set once filled, so the setter links the ammo to the new damage.
-            Damage = damage;
+            // The editor has added an entry for it to AvailableDamages; the ammo takes that entry,
+            // so the setter links the ammo to the new damage and the list shows it selected.
+            Damage = AvailableDamages.First(damage => damage.DamageDefinition == newDamage);
         }
 
         private string _name;

@@ -5,17 +5,14 @@ using Neocron.Pegasus.Data.DefinitionDatabase.DefinitionDtos;
 namespace Neocron.Pegasus.Data
 {
     /// <summary>
-    /// A definition and its <see cref="References"/>, as DefinitionComposer finds them.
+    /// The <see cref="References"/> of a definition, as DefinitionComposer finds them.
     /// </summary>
     public class DefinitionComposition
     {
-        public DefinitionComposition(NeocronDefinitionBase definition, List<DefinitionReference> references)
+        public DefinitionComposition(List<DefinitionReference> references)
         {
-            Definition = definition;
             References = references;
         }
-
-        public NeocronDefinitionBase Definition { get; }
 
         public List<DefinitionReference> References { get; }
     }

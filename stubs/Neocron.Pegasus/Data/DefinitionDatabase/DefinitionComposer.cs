@@ -40,7 +40,7 @@ namespace Neocron.Pegasus.Data.DefinitionDatabase
             foreach (var map in DefinitionService.Maps.Where(m => m.DefinitionType.GetCustomAttributes<DefinitionReferenceAttribute>().Any(a => a.Target == definitionType)))
                 references.AddRange(Find(map.DefinitionType, identifier, null));
 
-            return new DefinitionComposition(definition, references.Select(x => new DefinitionReference(x)).ToList());
+            return new DefinitionComposition(references.Select(x => new DefinitionReference(x)).ToList());
         }
 
         private IEnumerable<NeocronDefinitionBase> Find(Type definitionType, int identifier, string section) =>

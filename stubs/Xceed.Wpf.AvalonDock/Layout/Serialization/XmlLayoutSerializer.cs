@@ -38,7 +38,7 @@ namespace Xceed.Wpf.AvalonDock.Layout.Serialization
             var root = (LayoutRoot)Read(XElement.Load(reader));
             foreach (var model in root.Descendents().OfType<LayoutContent>().ToList())
             {
-                var args = new LayoutSerializationCallbackEventArgs(model,
+                var args = new LayoutSerializationCallbackEventArgs(
                     previous.FirstOrDefault(p => p.ContentId != null && p.ContentId == model.ContentId)?.Content);
                 LayoutSerializationCallback?.Invoke(this, args);
                 model.Content = args.Content;
@@ -80,17 +80,15 @@ namespace Xceed.Wpf.AvalonDock.Layout.Serialization
     }
 
     /// <summary>
-    /// A content read from a layout file (<see cref="Model"/>) and the content to show in it.
+    /// The content to show in a content read from a layout file.
     /// </summary>
     public class LayoutSerializationCallbackEventArgs : CancelEventArgs
     {
-        public LayoutSerializationCallbackEventArgs(LayoutContent model, object content)
+        public LayoutSerializationCallbackEventArgs(object content)
         {
-            Model = model;
             Content = content;
         }
 
-        public LayoutContent Model { get; }
         public object Content { get; set; }
     }
 }
