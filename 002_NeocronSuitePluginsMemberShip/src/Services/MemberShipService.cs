@@ -11,12 +11,12 @@ namespace NeocronSuite.Plugins.MemberShip.Services
         {
             // This always asks for the "master" account tied to the session token.
             var result = MembershipManagement.GetAccount(currentSession.Token, "master");
-            // A failed request gives an empty AccountData, not null. On success the first account
-            // is returned, which is null when the list is empty.
+            // A failed request or an empty account list gives an empty AccountData, not null. On
+            // success the first account is returned.
             if (!result.RequestSucceeded)
                 return new AccountData();
 
-            return result.Accounts.FirstOrDefault();
+            return result.Accounts.FirstOrDefault() ?? new AccountData();
 
         }
     }
