@@ -141,7 +141,7 @@ namespace NeocronSuite
 
             // open files if started with shell or cmd line...
             var args = Environment.GetCommandLineArgs();
-            if (args != null || args.Length > 1)
+            if (args != null && args.Length > 1)
             {
                 // The first argument is the executable path. It is blanked so that only the passed
                 // file names are opened.

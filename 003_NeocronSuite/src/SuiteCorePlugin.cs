@@ -331,8 +331,10 @@ namespace NeocronSuite
                                 var task = _dynamicUpdateService.Instance.SendUpdateAsync(message.UserName, message.Password, message.Host, message.Port, message.Definition, message.Version);
                                 task.ContinueWith(result =>
                                 {
+                                    if (result.IsFaulted)
+                                        Statics.HostCommunicationManager.SetStatus($"Error - {message.Definition.GetType().Name} - {message.Definition.Identifier} - {result.Exception.GetBaseException().Message}");
                                     // A null result leaves the status text unchanged.
-                                    if (result.Result != null)
+                                    else if (result.Result != null)
                                     {
                                         if (!result.Result.RequestSucceeded)
                                         {

@@ -16,7 +16,7 @@ namespace NeocronSuite.Helpers
                 destinationContainer.FindParent<LayoutFloatingWindow>() != null)
             {
                 // AvalonDock wants to show the Anchorable in a floating window, cancel it
-                return false;
+                return true;
             }
             // Returning false lets AvalonDock choose where the anchorable goes, so every panel not
             // caught above gets the default placement.

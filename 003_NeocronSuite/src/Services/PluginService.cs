@@ -73,7 +73,7 @@ namespace NeocronSuite.Services
             // first.
             Plugins= ReArrange(Plugins);
 
-            // Plugins are started from the loader's list, not from the rearranged Plugins list.
+            // Plugins are started in the rearranged order.
             this.Initialize(hostCommunicationManager, externalTypeLoader);
         }
 
@@ -128,7 +128,7 @@ namespace NeocronSuite.Services
 
             // Each plugin is started on its own, so a failure in one is logged and the rest still
             // start.
-            foreach (INeocronSuitePlugin plugin in externalTypeLoader.LoadedTypeInstances)
+            foreach (INeocronSuitePlugin plugin in Plugins)
             {
                 this.ReadyPlugin(plugin, hostCommunicationManager);
             }
@@ -233,7 +233,7 @@ namespace NeocronSuite.Services
                 else
                     neocronSuitePlugin.HandlePluginMessage(pluginMessage);
 
-                if (pluginMessage.State == PluginEnums.PluginMessageTypeState.Handling && pluginMessage.State == PluginEnums.PluginMessageTypeState.HandlingFinished)
+                if (pluginMessage.State == PluginEnums.PluginMessageTypeState.Handling || pluginMessage.State == PluginEnums.PluginMessageTypeState.HandlingFinished)
                     return true;
             }
             catch (Exception ex)

@@ -26,6 +26,8 @@ namespace NeocronSuite.Services
         /// </summary>
         private readonly Timer _reseTimer = new Timer();
 
+        private DateTime _lastReset;
+
         public StatusUpdateService()
         {
             _reseTimer.Interval = 5000;
@@ -38,6 +40,8 @@ namespace NeocronSuite.Services
         /// </summary>
         private void _reseTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            // An elapse signalled before the last restart is stale and leaves the new status shown.
+            if (e.SignalTime < this._lastReset) return;
             this.HideMessage();
         }
 
@@ -107,6 +111,7 @@ namespace NeocronSuite.Services
         private void ResetTimer()
         {
             // Stop then Start restarts the full interval from now, not from the last tick.
+            this._lastReset = DateTime.Now;
             this._reseTimer.Stop();
             this._reseTimer.Start();
         }

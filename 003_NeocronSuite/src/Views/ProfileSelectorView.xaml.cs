@@ -41,12 +41,13 @@ namespace NeocronSuite.Views
             // if that path is missing.
             var profiles = Directory.GetDirectories(Statics.ProfilesPath);
             if (_viewModel == null) return;
+            // Entries are saved before they are rebuilt from disk, so edits made in the list
+            // persist.
+            ProfileSelectorView_Closing(this, null);
             _viewModel.Entries.Clear();
             foreach (var profile in profiles)
             {
-                // GetFileNameWithoutExtension drops anything after the last dot, so a folder named
-                // "a.b" appears as "a" and Use then points at the wrong path.
-                var name = Path.GetFileNameWithoutExtension(profile);
+                var name = Path.GetFileName(profile);
                 var item = new UserChoiceEntryViewModel
                 {
                     Name = name,
@@ -102,8 +103,6 @@ namespace NeocronSuite.Views
             }
 
             Statics.RemoveProfile(profileName);
-            // Reloading rebuilds every entry from disk, dropping unsaved changes in the remaining
-            // entries.
             LoadProfiles();
         }
 
