@@ -180,9 +180,9 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.Services {
             dlg.ShowDialog();
             if (string.IsNullOrWhiteSpace(dlg.VirtualFileSystemPath)) return;
 
-            // Mounting runs on a pool thread so the dialog closes at once; only view creation goes
-            // back to the UI thread. A local path that is missing would throw at mfs.FileSystem.
-            System.Threading.ThreadPool.QueueUserWorkItem(c => {
+            // Mounting runs as a busy action off the UI thread so the dialog closes at once; only
+            // view creation goes back to the UI thread. A store that cannot be mounted is logged.
+            DoBusyAction(() => {
                 var mfs = OpenStorage(dlg.VirtualFileSystemPath, dlg.VirtualFileSystemType, "Default", syncronous: true);
                 // Reads and requests go to the default store, so the first store opened becomes it.
                 if (GetActiveFileSystem() == null) SetDefault(mfs);
@@ -191,7 +191,7 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.Services {
                                                                                                        new View.ExplorerView {DataContext = mfs.ExplorerViewModel},
                                                                                                        _virtualFileSystemExplorerPlugin.Icon,
                                                                                                        mfs.FileSystem.BasePath, true));
-            });
+            }, text: "Mounting file system...");
         }
     }
 }

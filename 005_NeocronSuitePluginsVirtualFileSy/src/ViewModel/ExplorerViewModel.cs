@@ -386,12 +386,14 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.ViewModel
             if (listItemSender is TreeStructureRootItem)
             {
                 ListItems = ((TreeStructureRootItem)listItemSender).Children;
+                _sourceListItems = new ObservableCollection<TreeStructureItem>(ListItems);
                 SelectedItem = listItemSender;
                 SortListView();
             }
             else if (listItemSender is TreeStructureNodeItem)
             {
                 ListItems = ((TreeStructureNodeItem)listItemSender).Children;
+                _sourceListItems = new ObservableCollection<TreeStructureItem>(ListItems);
                 SelectedItem = listItemSender;
                 SortListView();
             }
@@ -478,6 +480,7 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.ViewModel
                 // Process.Start can return null when an already running process handles the file.
                 // In that case the temp file is deleted straight away.
                 process?.WaitForExit();
+                process?.Dispose();
             }
             catch (Exception e)
             {
