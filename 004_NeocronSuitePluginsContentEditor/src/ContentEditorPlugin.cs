@@ -101,7 +101,7 @@ namespace NeocronSuite.Plugins.ContentEditor
             CommunicationManager.CreateRibbonButton(CommunicationManager.GeneralTab(), "Configure CWET", ImageSourceHelper.GetResourceImage("/Assets/Icons/cwet.png"),
                                 x =>
                                 {
-                                    var fdlg = new FolderBrowserDialog();
+                                    using var fdlg = new FolderBrowserDialog();
 
                                     if (fdlg.ShowDialog() == DialogResult.OK)
                                     {

@@ -253,7 +253,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
         /// </summary>
         private void SaveCommand_OnExecution(object sender, UiCommandEventArgs<object> e)
         {
-            if (_contentMessage == null) return;
+            if (_contentMessage == null || _familyRuleSets == null) return;
             RuleSet.WeaponFamilyRuleSets = _familyRuleSets;
             var bytes = RuleSet.SerializeToXml();
             DoBusyAction(() =>
@@ -273,11 +273,13 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
         }
 
         /// <summary>
-        /// With an empty or whitespace term, the full list is shown. Otherwise filtering runs on a
-        /// pool thread and only the assignment goes back to the UI thread.
+        /// Before the rule set has loaded there is nothing to filter. With an empty or whitespace
+        /// term, the full list is shown. Otherwise filtering runs on a pool thread and only the
+        /// assignment goes back to the UI thread.
         /// </summary>
         private void DoSearch()
         {
+            if (_familyRuleSets == null) return;
 
             if (string.IsNullOrWhiteSpace(SearchTerm))
             {
@@ -287,19 +289,21 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
 
 
 
-            // SearchTerm is read again inside the worker, so a term typed meanwhile can be used.
-            // Overlapping searches can finish out of order.
+            // The worker filters by the term of this call. Overlapping searches can finish out of
+            // order, so a result is shown only while its term is still the current one.
+            var searchTerm = SearchTerm;
             ThreadPool.QueueUserWorkItem(_ =>
             {
 
                 // Matching ignores case by lowering both sides, and results are sorted by family
                 // name. A null FamilyName would throw here.
                 var matching = new ObservableCollection<WeaponFamilyRuleSet>(
-                    _familyRuleSets.AsParallel().Where(x => x.FamilyName.ToLower().Contains(SearchTerm.ToLower())).OrderBy(x => x.FamilyName));
+                    _familyRuleSets.AsParallel().Where(x => x.FamilyName.ToLower().Contains(searchTerm.ToLower())).OrderBy(x => x.FamilyName));
 
                 ExecuteInUiThread(() =>
                 {
-                    RuleSet.WeaponFamilyRuleSets = matching;
+                    if (searchTerm == SearchTerm)
+                        RuleSet.WeaponFamilyRuleSets = matching;
                 }, DispatcherPriority.Background);
 
             });

@@ -201,12 +201,15 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
                 MessageBoxButton.YesNo, MessageBoxImage.Warning, MessageBoxResult.No);
             // Any answer but Yes, including closing the dialog, aborts; No is the default button.
             if (result != MessageBoxResult.Yes) return;
-            // The row is removed from the list before the backend delete runs, and the delete
-            // result is not checked.
+            // The row is removed from the list before the backend delete runs; a failed delete
+            // puts it back and is reported.
             EditorViewModel.DynamicScripts.Remove(this);
             DoBusyAction(() =>
             {
-                NeocronBackend.DynamicContentManagement.DeleteDynamicScript(Session.CurrentSession.Token, Id, Server);
+                var result = NeocronBackend.DynamicContentManagement.DeleteDynamicScript(Session.CurrentSession.Token, Id, Server);
+                if (result.RequestSucceeded) return;
+                PopupMessage($"Failed to delete dynamic script {Id}: {result.ExceptionMessage}");
+                ExecuteInUiThread(() => EditorViewModel.DynamicScripts.Add(this));
             }, busyMessage: $"Deleting dynamic script {Id}");
         }
 
@@ -291,8 +294,9 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
                     }
                 }
 
-                // Reads the first returned script even after a failed request, so this assumes the
-                // result always carries at least one script.
+                // Only a stored script is copied back; after a failed request the fields, and the
+                // dirty flag, stay as they are.
+                if (!result.RequestSucceeded) return;
                 Id = result.Scripts.FirstOrDefault().Id;
                 Author = result.Scripts.FirstOrDefault().Author;
                 TimeStamp = result.Scripts.FirstOrDefault().TimeStamp;

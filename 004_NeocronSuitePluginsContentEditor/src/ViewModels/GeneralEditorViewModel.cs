@@ -35,6 +35,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
     private string _searchTerm;
     private ObservableCollection<object> _originalEntities;
     private readonly IDefinitionPoolService _poolService = uneX.Hurricane.IoC.Get<IDefinitionPoolService>();
+    private readonly Type _entryType;
     private object _selectedItem;
 
     public object SelectedItem
@@ -81,6 +82,9 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
         _poolService.OnEntriesHaveChanged += _poolService_OnEntriesHaveChanged;
 
       _contentMessage = contentMessage;
+      // The entry type of the file's map, as OpenDefinition found it, so that a pool table is
+      // known by type even when it is or becomes empty.
+      _entryType = new DefinitionService().GetMapByFilePath(contentMessage.FileContextMessage?.FileName)?.DefinitionType;
       _definitionDatabase = definitionDatabase;
       _mainViewModel = mainViewModel;
 
@@ -199,9 +203,13 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
       if (_contentMessage.VirtualFileSystemContext == null) return;
       if (_contentMessage.VirtualFileSystemContext != e.FileSystem) return;
 
-      // Only additions and deletions change the row set; other actions need no refresh.
+      // Only additions and deletions change the row set; other actions need no refresh. The
+      // source list is reloaded, since the change may come from another editor.
       if (e.Action == DefinitionPoolEntryAction.Delete || e.Action == DefinitionPoolEntryAction.Add)
+      {
+        _originalEntities = new ObservableCollection<object>(_poolService.GetEntries(_entryType, e.FileSystem));
         RefreshView();
+      }
     }
 
     private void SearchCommand_OnExecution(object sender, UiCommandEventArgs<object> e)
@@ -273,7 +281,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
         if (_contentMessage.VirtualFileSystemContext != null)
         {
           var poolService = uneX.Hurricane.IoC.Get<IDefinitionPoolService>();
-          poolService.Persist(_originalEntities.FirstOrDefault().GetType(), _contentMessage.VirtualFileSystemContext);
+          poolService.Persist(_entryType, _contentMessage.VirtualFileSystemContext);
         }
         else
         {
@@ -354,7 +362,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
           }
 
           // Column widths are fitted to their content, up to a width of 100.
-          worksheet.Cells.AutoFitColumns(100);
+          worksheet.Cells.AutoFitColumns(worksheet.DefaultColWidth, 100);
 
           PopupMessage("Data successfully generated.");
           ExecuteInUiThread(

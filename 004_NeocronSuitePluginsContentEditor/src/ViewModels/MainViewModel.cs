@@ -131,15 +131,15 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
                 var origTerrainFileName = Path.Combine(loadedWorldFolder, loadedWorldName + ".tfl");
                 var origWorldContent = HostCommunicationManager.OpenFile(origWorldFileName);
 
-                // GetTempFileName already creates an empty file; appending an extension gives a
-                // second, distinct path, so that empty file is left behind.
-                var worldDatFile = Path.GetTempFileName() + ".dat";
-                var worldFile = Path.GetTempFileName() + ".bsp";
+                // Unique names in the temp folder; no file is created before it is written.
+                var worldDatFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dat");
+                var worldFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".bsp");
 
                 File.WriteAllBytes(worldDatFile, openContenMessage.Content);
 
                 // When the host has no matching .bsp, the user picks one; cancelling the dialog
-                // leaves FileName empty and ends the open with no editor started.
+                // leaves FileName empty and ends the open with no editor started and the data copy
+                // removed.
                 if (origWorldContent == null)
                 {
                     var dlg = new OpenFileDialog
@@ -151,7 +151,12 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
 
                     dlg.ShowDialog();
 
-                    if (string.IsNullOrWhiteSpace(dlg.FileName)) return;
+                    if (string.IsNullOrWhiteSpace(dlg.FileName))
+                    {
+                        File.Delete(worldDatFile);
+                        openContenMessage.State = PluginMessageTypeState.Unprocessed;
+                        return;
+                    }
 
                     origWorldContent = HostCommunicationManager.OpenFile(dlg.FileName);
                 }
@@ -173,11 +178,16 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
                 var cwettIni = Path.Combine(_settings.CwetPath, "neocron.ini");
                 if (!File.Exists(cwettIni))
                 {
+                    File.Delete(worldDatFile);
+                    File.Delete(worldFile);
+                    if (!string.IsNullOrWhiteSpace(worldTerrainFile)) File.Delete(worldTerrainFile);
+                    openContenMessage.State = PluginMessageTypeState.Unprocessed;
                     return;
                 }
 
                 var iniContent = File.ReadAllLines(cwettIni).ToList();
                 var worldFileFound = false;
+                var worldDatFileFound = false;
                 // Both keys are matched case-insensitively and rewritten in upper case with the
                 // value in double quotes, as the world editor's ini uses them.
                 for (int i = 0; i < iniContent.Count; i++)
@@ -193,13 +203,13 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
                     if (iniEntry.ToLower().StartsWith("worlddatfile="))
                     {
                         iniContent[i] = "WORLDDATFILE=\"" + worldDatFile + "\"";
-                        worldFileFound = true;
+                        worldDatFileFound = true;
                     }
                 }
 
                 // If neither key exists, both are placed at the top and the original lines follow
-                // unchanged.
-                if (!worldFileFound)
+                // unchanged; a single missing key is placed at the top.
+                if (!worldFileFound && !worldDatFileFound)
                 {
                     iniContent = new List<string>
                     {
@@ -209,6 +219,10 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
 
                     iniContent.AddRange(File.ReadAllLines(cwettIni));
                 }
+                else if (!worldFileFound)
+                    iniContent.Insert(0, "WORLDFILE1=\"" + worldFile + "\"");
+                else if (!worldDatFileFound)
+                    iniContent.Insert(0, "WORLDDATFILE=\"" + worldDatFile + "\"");
 
                 // This overwrites the world editor's own neocron.ini, so the next time it starts
                 // it loads these temp files.
@@ -238,9 +252,10 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
                     if (!string.IsNullOrWhiteSpace(worldTerrainFile) && File.Exists(worldTerrainFile)) File.Delete(worldTerrainFile);
                 });
             }
-            catch (Exception)
+            catch (Exception e)
             {
-
+                openContenMessage.State = PluginMessageTypeState.Unprocessed;
+                PopupMessage("The world editor could not be started: " + e.Message);
             }
         }
 

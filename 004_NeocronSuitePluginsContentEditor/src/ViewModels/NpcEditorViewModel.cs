@@ -26,8 +26,9 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
         private ObservableCollection<NpcViewModel> _npcs;
         /// <summary>
         /// Full loaded set; Npcs holds the current search result and is rebuilt from this copy.
+        /// Empty until loading has added every row.
         /// </summary>
-        private ObservableCollection<NpcViewModel> _loadedNpcs;
+        private ObservableCollection<NpcViewModel> _loadedNpcs = new ObservableCollection<NpcViewModel>();
         private NpcViewModel _selectedNpc;
         private string _searchTerm;
 

@@ -386,7 +386,8 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
 
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    File.WriteAllBytes(dialog.FileName, Blob);
+                    // A world without a description gives a zero-length file.
+                    File.WriteAllBytes(dialog.FileName, Blob ?? new byte[0]);
                     PopupMessage("World successfully downloaded.");
                 }
             });

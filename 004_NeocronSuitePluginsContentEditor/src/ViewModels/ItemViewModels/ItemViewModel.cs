@@ -46,10 +46,11 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels.ItemViewModels
         /// <summary>
         /// The description text is shared between items by identifier; the TextSetting is removed
         /// from the pool only when no other item points at it. A null entry list counts as "not
-        /// shared".
+        /// shared". With no description loaded there is nothing to delete.
         /// </summary>
         private void DeleteDescriptionCommand_OnExecution(object sender, UiCommandEventArgs<object> e)
         {
+            if (ItemDescription == null) return;
             var otherItemsUsingTheSameDescription =
                 PoolService.GetEntries<Item>(VirtualFileSystem)?.Any(x => x.TextDescriptionId == ItemDescription.Identifier && !ReferenceEquals(x, Item));
 
