@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -137,8 +138,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
             var view = d as ActorViewer;
             if( view != null && e.NewValue != null )
             {
-                // The value is cast to byte[], so any other IEnumerable<byte> throws here.
-                view.Open((byte[])e.NewValue);
+                view.Open((IEnumerable<byte>)e.NewValue);
             }
         }
 
@@ -232,8 +232,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                 {
                     loadedActor.AnimationTime = 0;
                 }
-                // Assumes one child per material in MainModelGroup. loadModel adds only one, so a
-                // second material throws, and the catch below just logs it.
+                // loadModel adds one child per material to MainModelGroup.
                 for( int i = 0 ; i < loadedActor.MaterialCount ; i++ )
                 {
                     var m = ( GeometryModel3D )MainModelGroup.Children[i];
@@ -352,8 +351,8 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
         }
 
         /// <summary>
-        /// Fills the material list and builds one mesh, using material 0's triangles and texture.
-        /// Rotation turns about the model's middle point.
+        /// Fills the material list and builds one mesh per material, with that material's
+        /// triangles and texture. Rotation turns about the model's middle point.
         /// </summary>
         private void loadModel()
         {
@@ -366,18 +365,18 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                     Actor = this.loadedActor,
                     ReloadAction = reloadModel
                 } );
-            }
-            var myGeometryModel = new GeometryModel3D();
-            myGeometryModel.Geometry = new MeshGeometry3D
-            {
-                Positions = loadedActor.ModelVertices,
-                TriangleIndices = loadedActor.ModelTriangleIndices( 0 ),
-                TextureCoordinates = loadedActor.getModelTextureCoords,
-                
-            };
+                var myGeometryModel = new GeometryModel3D();
+                myGeometryModel.Geometry = new MeshGeometry3D
+                {
+                    Positions = loadedActor.ModelVertices,
+                    TriangleIndices = loadedActor.ModelTriangleIndices( i ),
+                    TextureCoordinates = loadedActor.getModelTextureCoords,
+                    
+                };
 
-            myGeometryModel.Material = new DiffuseMaterial( loadedActor.getMaterial( 0 ) );
-            MainModelGroup.Children.Add( myGeometryModel );
+                myGeometryModel.Material = new DiffuseMaterial( loadedActor.getMaterial( i ) );
+                MainModelGroup.Children.Add( myGeometryModel );
+            }
             var center = loadedActor.getModelMiddlePoint();
             rotateParent.CenterX = center.X;
             rotateParent.CenterY = center.Y;
@@ -440,9 +439,8 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
             }
             try
             {
-                // Only a byte[] works; another IEnumerable<byte> becomes null and the MemoryStream
-                // constructor throws, which the catch only logs.
-                using (var ms = new MemoryStream(data as byte[]))
+                // Another IEnumerable<byte> than a byte[] is copied into an array first.
+                using (var ms = new MemoryStream(data as byte[] ?? data.ToArray()))
                 {
                     var vfs = new Vfs(ms);
                     if (!vfs.isReady)
@@ -546,9 +544,9 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                 Filter = "Actor file (.act)|*.act|All Files (*.*)|*.*" ,
                 FilterIndex = 1
             };
-            if( sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK )
+            // Without a loaded actor there is nothing to save, so no dialog is shown.
+            if( loadedActor != null && sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK )
             {
-                // Needs a loaded actor; before any Open, loadedActor is null.
                 loadedActor.save( sfd.FileName );
             }
         }
@@ -556,10 +554,10 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
         private void ButtonBase_SaveClick(object sender, RoutedEventArgs e)
         {
             // Saving goes to the host under the view model's file name, and does nothing without
-            // an ActorViewerViewModel.
+            // an ActorViewerViewModel or before an actor is loaded.
             var viewModel = DataContext as ActorViewerViewModel;
 
-            if (viewModel == null)
+            if (viewModel == null || loadedActor == null)
             {
                 return;
             }

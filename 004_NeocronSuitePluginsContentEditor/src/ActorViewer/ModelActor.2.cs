@@ -53,7 +53,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
 
             //Body
             Stream bodyStream = _actorVFS.Open("/Body");
-            if (!bodyStream.CanRead)
+            if (bodyStream == null || !bodyStream.CanRead)
             {
                 return false;
             }
@@ -106,7 +106,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
             // motion.
             if (MotionCount > 0)
             {
-                actorMotion = new ModelMotion(_actorVFS.Open("Motions"), MotionCount);
+                actorMotion = new ModelMotion(_actorVFS.Open("/Motions"), MotionCount);
                 if (actorMotion.isLoaded)
                 {
                     hasMotion = true;
@@ -256,10 +256,10 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                 {
                     return animationTime;
                 }
-            // For each path of motion 0, finds the nearest translation key strictly before the
-            // time and the nearest strictly after it, then the same for rotation keys. The results
-            // are cached in LastKey1/LastKey2 for ModelVertices. Keys exactly at the time are
-            // matched by neither test. Without motion, the time is forced to 0.
+            // For each path of motion 0, finds the nearest translation key at or before the time
+            // and the nearest strictly after it, then the same for rotation keys. The results are
+            // cached in LastKey1/LastKey2 for ModelVertices. Without motion, the time is forced to
+            // 0.
             set
                 {
                     if (hasMotion)
@@ -281,7 +281,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                                 for (int j = 0; j < actorMotion.loadedMotions[0].Leaf.PathArray[i].Translation.KeyList.Count; j++)
                                 {
                                     ModelMotion.geVKFrame aktKeyframe = (ModelMotion.geVKFrame)actorMotion.loadedMotions[0].Leaf.PathArray[i].Translation.KeyList[j];
-                                    if (aktKeyframe.Time > keyTMax && aktKeyframe.Time < animationTime)
+                                    if (aktKeyframe.Time >= keyTMax && aktKeyframe.Time <= animationTime)
                                     {
                                         keyTMax = aktKeyframe.Time;
                                         keyVMax = j;
@@ -292,55 +292,53 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                                         keyVMin = j;
                                     }
                                 }
-                                if (keyTMin == 0)
+                                if (keyVMin == -1)
                                 {
                                     keyTMin = keyTMax;
                                     keyVMin = keyVMax;
                                 }
 
-                                // When no key follows the time, LastKey2 stays -1 and LastKey2Time
-                                // stays float.MaxValue.
+                                // When no key follows the time, the earlier key is cached as both,
+                                // so the last key is held.
                                 actorMotion.loadedMotions[0].Leaf.PathArray[i].Translation.LastKey1Time = keyTMax;
                                 actorMotion.loadedMotions[0].Leaf.PathArray[i].Translation.LastKey2Time = keyTMin;
                                 actorMotion.loadedMotions[0].Leaf.PathArray[i].Translation.LastKey1 = keyVMax;
                                 actorMotion.loadedMotions[0].Leaf.PathArray[i].Translation.LastKey2 = keyVMin;
+                            }
 
-                                keyTMax = actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.LastKey1Time = 0;
-                                keyTMin = actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.LastKey2Time = float.MaxValue;
-                                keyVMax = actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.LastKey1 = -1;
-                                keyVMin = actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.LastKey2 = -1;
+                            keyTMax = actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.LastKey1Time = 0;
+                            keyTMin = actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.LastKey2Time = float.MaxValue;
+                            keyVMax = actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.LastKey1 = -1;
+                            keyVMin = actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.LastKey2 = -1;
 
-                                // Rotation keys are only scanned for paths whose translation key
-                                // list is present.
-                                if (actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.KeyList != null)
+                            if (actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.KeyList != null)
+                            {
+                                for (int j = 0; j < actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.KeyList.Count; j++)
                                 {
-                                    for (int j = 0; j < actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.KeyList.Count; j++)
+                                    ModelMotion.QKeyframe aktKeyframe = (ModelMotion.QKeyframe)actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.KeyList[j];
+                                    if (aktKeyframe.Time >= keyTMax && aktKeyframe.Time <= animationTime)
                                     {
-                                        ModelMotion.QKeyframe aktKeyframe = (ModelMotion.QKeyframe)actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.KeyList[j];
-                                        if (aktKeyframe.Time > keyTMax && aktKeyframe.Time < animationTime)
-                                        {
-                                            keyTMax = aktKeyframe.Time;
-                                            keyVMax = j;
-                                        }
-                                        if (aktKeyframe.Time < keyTMin && aktKeyframe.Time > animationTime)
-                                        {
-                                            keyTMin = aktKeyframe.Time;
-                                            keyVMin = j;
-                                        }
+                                        keyTMax = aktKeyframe.Time;
+                                        keyVMax = j;
                                     }
-
-                                    if (keyTMin == 0)
+                                    if (aktKeyframe.Time < keyTMin && aktKeyframe.Time > animationTime)
                                     {
-                                        keyTMin = keyTMax;
-                                        keyVMin = keyVMax;
+                                        keyTMin = aktKeyframe.Time;
+                                        keyVMin = j;
                                     }
-
-                                    actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.LastKey1Time = keyTMax;
-                                    actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.LastKey2Time = keyTMin;
-                                    actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.LastKey1 = keyVMax;
-                                    actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.LastKey2 = keyVMin;
-
                                 }
+
+                                if (keyVMin == -1)
+                                {
+                                    keyTMin = keyTMax;
+                                    keyVMin = keyVMax;
+                                }
+
+                                actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.LastKey1Time = keyTMax;
+                                actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.LastKey2Time = keyTMin;
+                                actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.LastKey1 = keyVMax;
+                                actorMotion.loadedMotions[0].Leaf.PathArray[i].Rotation.LastKey2 = keyVMin;
+
                             }
                         }
                     }
@@ -362,7 +360,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
             {   //verticies
                 Point3DCollection retList;
                 System.Windows.Media.Media3D.Quaternion[] QList;
-                if (actorMotion != null)
+                if (hasMotion)
                 {
                     retList = new Point3DCollection(actorMotion.loadedMotions[0].Leaf.PathCount);
                     for (int i = 0; i < actorMotion.loadedMotions[0].Leaf.PathCount; i++)

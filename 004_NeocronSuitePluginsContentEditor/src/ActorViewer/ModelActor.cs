@@ -343,6 +343,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
             }
             catch (Exception)
             {
+                return false;
             }
             return true;
         }

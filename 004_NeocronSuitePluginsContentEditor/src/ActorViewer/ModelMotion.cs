@@ -220,11 +220,12 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                                     ImportPath.RefCount = 0;
                                     // Bit 1 flags a translation chunk and bit 0 a rotation chunk;
                                     // translation is read first, matching the file order, and
-                                    // rotation overwrites Looped when both are present.
-                                    if (((channelheader >> 1) & 1) != 0)
-                                        getTranslationData(fs, out ImportPath.Looped, out ImportPath.Translation.InterpolationType, out ImportPath.Translation.KeyList);
-                                    if ((channelheader & 1) != 0)
-                                        getRotationData(fs, out ImportPath.Looped, out ImportPath.Rotation.InterpolationType, out ImportPath.Rotation.KeyList);
+                                    // rotation overwrites Looped when both are present. A chunk that
+                                    // cannot be read fails the whole load.
+                                    if (((channelheader >> 1) & 1) != 0 && !getTranslationData(fs, out ImportPath.Looped, out ImportPath.Translation.InterpolationType, out ImportPath.Translation.KeyList))
+                                        return false;
+                                    if ((channelheader & 1) != 0 && !getRotationData(fs, out ImportPath.Looped, out ImportPath.Rotation.InterpolationType, out ImportPath.Rotation.KeyList))
+                                        return false;
                                 }
 
                                 else
@@ -258,8 +259,9 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
         {
             int offset = 0;
             int chunksize = binStream.ReadInt32();
-            // The chunk length has to fit in what remains of the stream before any bytes are read.
-            if (chunksize < 0 || chunksize > binStream.BaseStream.Length - binStream.BaseStream.Position)
+            // The chunk length has to hold the property word and the count, and fit in what remains
+            // of the stream, before any bytes are read.
+            if (chunksize < 8 || chunksize > binStream.BaseStream.Length - binStream.BaseStream.Position)
             {
                 Looping = 0;
                 outInterpolation = 0;
@@ -311,8 +313,8 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
 
             }
 
-            // Compressed times are rejected; the list keeps its zeroed keys and the caller ignores
-            // the false result.
+            // Compressed times are rejected; the list keeps its zeroed keys and the caller fails
+            // the load.
             if (Compression.HasFlag(ModelMotion.geMotion_VKCompressionType.VKFRAME_LINEARTIME_COMPRESSION))
             {
                 System.Console.WriteLine("Frame Translation : Linear Time Compression Not implemented");
@@ -350,7 +352,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
         {
             int offset = 0;
             int chunksize = binStream.ReadInt32();
-            if (chunksize < 0 || chunksize > binStream.BaseStream.Length - binStream.BaseStream.Position)
+            if (chunksize < 8 || chunksize > binStream.BaseStream.Length - binStream.BaseStream.Position)
             {
                 Looping = 0;
                 outInterpolation = 0;

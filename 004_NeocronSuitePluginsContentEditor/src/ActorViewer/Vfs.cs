@@ -30,8 +30,10 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                 VFSHeader ret = new VFSHeader();
 
                 // Pinning stops the GC from moving the buffer while PtrToStructure copies out of
-                // it.
+                // it. A stream too short for the header gives an empty header, whose signature
+                // fails.
                 byte[] buffer = br.ReadBytes(Marshal.SizeOf(typeof(VFSHeader)));
+                if (buffer.Length < Marshal.SizeOf(typeof(VFSHeader))) return ret;
                 GCHandle handle = GCHandle.Alloc(buffer, GCHandleType.Pinned);
                 ret = (VFSHeader)Marshal.PtrToStructure(handle.AddrOfPinnedObject(), typeof(VFSHeader));
                 handle.Free();
@@ -185,14 +187,16 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
 
         private bool RecursiveTreeReader(BinaryReader reader)
         {
-            return RecursiveTreeReader(reader, null);
+            bool found = false;
+            while (RecursiveTreeReader(reader, null)) found = true;
+            return found;
         }
 
         /// <summary>
         /// The tree is stored in preorder: an entry, then its children, then a 0xFFFFFFFF marker.
-        /// Recursing on the next sibling makes the stack depth grow with the total number of
-        /// entries, not just with tree depth. Returns false when the marker is read, meaning no
-        /// entry was there.
+        /// Reads one entry and its children; callers loop over the siblings, so the stack depth
+        /// grows with tree depth only. Returns false when the marker is read, meaning no entry
+        /// was there.
         /// </summary>
         private bool RecursiveTreeReader(BinaryReader reader, DirTree_Entry? parent)
         {
@@ -261,10 +265,10 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
             int index = LoadedDirTree.Count;
             LoadedDirTree.Add(index, Entry);
 
-            Entry.hasChildren = RecursiveTreeReader(reader, Entry);
+            while (RecursiveTreeReader(reader, Entry))
+                Entry.hasChildren = true;
             // Entry is a struct copy, so it is stored again once hasChildren is known.
             LoadedDirTree[index] = Entry;
-            RecursiveTreeReader(reader, parent);
             return true;
         }
         
@@ -317,8 +321,8 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
         }
 
         /// <summary>
-        /// Children are found by regular expression on Path; \w excludes characters such as '-' or
-        /// ' ', so entries with those names are left out of the rebuilt tree.
+        /// Children are found by regular expression on Path: the parent's full path, then one
+        /// more name of any characters but '/'.
         /// </summary>
         private tree BuildTree(Dictionary<int, DirTree_Entry> dirList, string branch, int index)
         {
@@ -334,7 +338,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                 
                 if (branch == "root")
                 {
-                    System.Text.RegularExpressions.Regex x = new System.Text.RegularExpressions.Regex(@"^\/[\w\.]+$");
+                    System.Text.RegularExpressions.Regex x = new System.Text.RegularExpressions.Regex(@"^\/[^\/]+$");
                     if (x.Match(dirList[i].Path).Length > 0)
                     {
                         node.children.Add(BuildTree(dirList, dirList[i].Name, i));
@@ -342,9 +346,9 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                 }
                 else
                 {
-                    // branch is placed into the pattern unescaped, and since the match is not
-                    // anchored at the start, equal names at different depths can match.
-                    System.Text.RegularExpressions.Regex x = new System.Text.RegularExpressions.Regex(@"(" + ((branch != "")?"\\/" + branch:"") + ")\\/[\\w\\.]+$");
+                    // The pattern starts at the parent's own full path, so folders of the same name
+                    // under other parents do not match.
+                    System.Text.RegularExpressions.Regex x = new System.Text.RegularExpressions.Regex("^" + System.Text.RegularExpressions.Regex.Escape(dirList[index].Path) + @"\/[^\/]+$");
                     if (x.Match(dirList[i].Path).Length > 0)
                     {
                         node.children.Add(BuildTree(dirList, dirList[i].Name, i));
@@ -508,13 +512,14 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                 // saving assigns the real offset.
                 DT.Size = (int)filestream.Length;
                 DT.Offset = 0;
-                DT.MemData = new byte[filestream.Length];
-                // Reads from the stream's current position in a single Read call; the length is
-                // taken as the whole stream.
-                filestream.Read(DT.MemData, 0, (int)filestream.Length);
+                // The whole stream is stored from its start; ReadBytes keeps reading until the
+                // length is reached.
+                filestream.Seek(0, SeekOrigin.Begin);
+                DT.MemData = br.ReadBytes((int)filestream.Length);
                 LoadedDirTree[id] = DT;
+                return true;
             }
-            return true;
+            return false;
         }
 
         /// <summary>

@@ -43,12 +43,12 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer.ViewModel
 
        private void LoadCommand_OnExecution(object sender, UiCommandEventArgs<object> e)
        {
-          var ofd = new OpenFileDialog()
+          using (var ofd = new OpenFileDialog()
           {
              Filter = "Pegasus Bitmap (*.pgbm)|*.pgbm|Windows Bitmap (*.bmp)|*.bmp|Portable Graphics (*.png)|*.png|JPEG (*.jpg)|*.jpg|Genesis3D Bitmap (*.gebmp)|*.gebmp|TIFF (*.tiff)|*.tiff|DirectDraw Surface (*.dds)|*.dds",
              FilterIndex = 7,
              RestoreDirectory = true
-          };
+          })
           // Cancelling the dialog leaves the actor unchanged and skips the reload.
           if (ofd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
           {
