@@ -17,6 +17,25 @@ namespace NeocronSuite.Tests
         private const BindingFlags Members = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
         /// <summary>
+        /// Job 24: an actor archive ('VF00' header, 'DT01' directory tree) is read by Vfs, nested
+        /// entries by their full path.
+        /// </summary>
+        [Fact]
+        public void ActorArchiveIsReadByVfs()
+        {
+            var archive = new Vfs(Archive(Encoding.ASCII.GetBytes("GEOM"), writer =>
+            {
+                Entry(writer, "Body");
+                Entry(writer, "Geometry", 4, 24); End(writer); End(writer);
+                End(writer);
+            }));
+
+            Assert.True(archive.isReady);
+            Assert.Equal("GEOM", Text(archive.Open("/Body/Geometry")));
+            Assert.Null(archive.Open("/Geometry"));
+        }
+
+        /// <summary>
         /// An archive saved and read again keeps its tree: folders of the same name under other
         /// parents stay apart, and names with spaces and hyphens are kept.
         /// </summary>

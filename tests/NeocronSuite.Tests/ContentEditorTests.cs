@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text;
 using Neocron.Pegasus.Data.DefinitionDatabase;
 using Neocron.Pegasus.Data.DefinitionDatabase.DefinitionDtos;
 using Neocron.Pegasus.Data.DefinitionDatabase.Maps;
@@ -10,7 +9,6 @@ using Neocron.Pegasus.IO;
 using NeocronSuite.Contracts.PluginEnums;
 using NeocronSuite.Core;
 using NeocronSuite.Core.Messages;
-using NeocronSuite.Plugins.ContentEditor.ActorViewer;
 using NeocronSuite.Plugins.ContentEditor.ViewModels;
 using NeocronSuite.Plugins.ContentEditor.ViewModels.ItemViewModels;
 using uneX.Hurricane;
@@ -156,37 +154,6 @@ namespace NeocronSuite.Tests
 
                 Assert.Equal(new[] { 1, 2, 4, 3 }, family.DamageSlotSets.Select(slot => slot.SlotId));
             }
-        }
-
-        /// <summary>
-        /// Job 24: an actor archive ('VF00' header, 'DT01' directory tree) is read by Vfs, nested
-        /// entries by their full path.
-        /// </summary>
-        [Fact]
-        public void ActorArchiveIsReadByVfs()
-        {
-            var stream = new MemoryStream();
-            var writer = new BinaryWriter(stream, Encoding.ASCII);
-            // Header: signature, version (padded), dispersed, directory offset, data length, end.
-            writer.Write(0x30304656u); writer.Write(0); writer.Write(0u); writer.Write(28); writer.Write(4); writer.Write(0);
-            writer.Write(Encoding.ASCII.GetBytes("GEOM"));
-            writer.Write(0x31305444u); writer.Write(0);
-            Entry(writer, "Body", 0, 0);
-            Entry(writer, "Geometry", 4, 24);
-            writer.Write(0xFFFFFFFFu); writer.Write(0xFFFFFFFFu); // Geometry: no children, no more siblings
-            writer.Write(0xFFFFFFFFu); // Body: no more siblings
-
-            var archive = new Vfs(stream);
-
-            Assert.True(archive.isReady);
-            Assert.Equal("GEOM", Encoding.ASCII.GetString(((MemoryStream)archive.Open("/Body/Geometry")).ToArray()));
-            Assert.Null(archive.Open("/Geometry"));
-        }
-
-        private static void Entry(BinaryWriter writer, string name, int size, int offset)
-        {
-            writer.Write(0u); writer.Write(name.Length + 1); writer.Write(Encoding.ASCII.GetBytes(name + "\0"));
-            writer.Write(0ul); writer.Write(0u); writer.Write(size); writer.Write(offset); writer.Write(0);
         }
     }
 }
