@@ -139,12 +139,12 @@ namespace NeocronSuite.Plugins.Ide
         }
 
         /// <summary>
-        /// Despite the name this takes the message's content type and matches on its trailing
-        /// extension; a value with no dot yields an empty extension and no match.
+        /// Takes the message's content type and matches on its trailing extension; a value with no
+        /// dot yields an empty extension and no match.
         /// </summary>
-        private IHighlightingDefinition GetHighlightDefinition(string fileName)
+        private IHighlightingDefinition GetHighlightDefinition(string contentType)
         {
-            string ext = Path.GetExtension(fileName.ToLower());
+            string ext = Path.GetExtension(contentType.ToLower());
 
             foreach (var highlightDefinition in _highlightingDefinitions)
             {
