@@ -14,7 +14,7 @@ namespace NeocronSuite.Tests
     public class LoginTests
     {
         /// <summary>
-        /// Job 3: the login dialog's directory login sets the title and stores a key, with which
+        /// The login dialog's directory login sets the title and stores a key, with which
         /// the next start logs in by itself.
         /// </summary>
         [Fact]
@@ -39,7 +39,7 @@ namespace NeocronSuite.Tests
         }
 
         /// <summary>
-        /// Job 3: a wrong password is refused; the dialog stays open with the backend's reason.
+        /// A wrong password is refused; the dialog stays open with the backend's reason.
         /// </summary>
         [Fact]
         public void RefusedLoginKeepsDialogOpenWithReason()
@@ -63,7 +63,7 @@ namespace NeocronSuite.Tests
         }
 
         /// <summary>
-        /// Job 13: after a login the membership pane shows the session's account, its log split
+        /// After a login the membership pane shows the session's account, its log split
         /// into lines.
         /// </summary>
         [Fact]
