@@ -35,7 +35,7 @@ namespace uneX.Hurricane.Xaml.Mapper.StructureToDto
                         var path = line.Substring(0, end);
                         if (!created.TryGetValue(path, out var item))
                         {
-                            item = isLeaf ? (TreeStructureItem)new TreeStructureLeafItem() : new TreeStructureNodeItem();
+                            item = isLeaf ? new TreeStructureLeafItem() : new TreeStructureNodeItem();
                             item.Name = line.Substring(start, end - start);
                             item.Path = path;
                             item.Parent = parent;
