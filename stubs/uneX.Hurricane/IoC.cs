@@ -30,8 +30,7 @@ namespace uneX.Hurricane
                 {
                     foreach (var attribute in type.GetCustomAttributes(typeof(DefaultImplementationOfAttribute), false).Cast<DefaultImplementationOfAttribute>())
                     {
-                        var key = attribute.Type ?? type;
-                        Registrations.TryAdd(key, new Registration(type, attribute.InstanceType));
+                        Registrations.TryAdd(attribute.Type ?? type, new Registration(type, attribute.InstanceType));
                     }
                 }
             }
