@@ -9,7 +9,7 @@ namespace NeocronSuite.Tests
     public class ProfileTests
     {
         /// <summary>
-        /// Job 2: a profile is cloned with its settings, used, and removed.
+        /// A profile is cloned with its settings, used, and removed.
         /// </summary>
         [Fact]
         public void ProfileIsClonedUsedAndRemoved()
