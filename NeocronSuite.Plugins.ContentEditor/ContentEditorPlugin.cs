@@ -119,8 +119,8 @@ namespace NeocronSuite.Plugins.ContentEditor
             CommunicationManager.CreateRibbonButton(CommunicationManager.GeneralTab(), "Item Editor", Icon,
                 x =>
                 {
-                    ItemEditorView weaponEditorView = new ItemEditorView();
-                    CommunicationManager.CreateView("Item Editor", weaponEditorView, Icon, string.Empty, true);
+                    ItemEditorView itemEditorView = new ItemEditorView();
+                    CommunicationManager.CreateView("Item Editor", itemEditorView, Icon, string.Empty, true);
                 },
                 0);
             CommunicationManager.CreateRibbonButton(CommunicationManager.GeneralTab(), "NPC Editor", Icon,
