@@ -25,7 +25,7 @@ namespace NeocronSuite.Plugins.ContentEditor.Views
         /// Scrolls the new selection into view. The cast is null-conditional, so a sender that is
         /// not a ListView is ignored.
         /// </summary>
-        private void TextureCatalogue_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void ItemList_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             (sender as ListView)?.ScrollIntoView(_itemEditorViewModel.SelectedItem);
         }
