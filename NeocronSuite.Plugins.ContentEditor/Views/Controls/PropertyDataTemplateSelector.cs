@@ -21,14 +21,14 @@ namespace NeocronSuite.Plugins.ContentEditor.Views.Controls
         {
             if (item is ItemRestrictionViewModel restrictionViewModel)
             {
-                void Lambda(object o, PropertyChangedEventArgs args)
+                void OnTargetChanged(object o, PropertyChangedEventArgs args)
                 {
                     // Setting the selector to null and then back is what makes WPF run the
                     // selection again. The handler removes itself first, because the new run
                     // attaches a fresh one.
                     if (args.PropertyName == nameof(restrictionViewModel.Target))
                     {
-                        restrictionViewModel.PropertyChanged -= Lambda;
+                        restrictionViewModel.PropertyChanged -= OnTargetChanged;
                         // This assumes the container is a ContentPresenter. Any other container
                         // throws here, but only after the target has changed.
                         var presenter = (ContentPresenter)container;
@@ -37,7 +37,7 @@ namespace NeocronSuite.Plugins.ContentEditor.Views.Controls
                     }
                 }
                 ;
-                restrictionViewModel.PropertyChanged += Lambda;
+                restrictionViewModel.PropertyChanged += OnTargetChanged;
                 // A target not listed falls through to the effects check and ends with the default
                 // template.
                 switch (restrictionViewModel.Target)
@@ -56,18 +56,18 @@ namespace NeocronSuite.Plugins.ContentEditor.Views.Controls
 
             if (item is ItemEffectsViewModel effectsViewModel)
             {
-                void Lambda(object o, PropertyChangedEventArgs args)
+                void OnTargetChanged(object o, PropertyChangedEventArgs args)
                 {
                     if (args.PropertyName == nameof(effectsViewModel.Target))
                     {
-                        effectsViewModel.PropertyChanged -= Lambda;
+                        effectsViewModel.PropertyChanged -= OnTargetChanged;
                         var presenter = (ContentPresenter)container;
                         presenter.ContentTemplateSelector = null;
                         presenter.ContentTemplateSelector = this;
                     }
                 }
                 ;
-                effectsViewModel.PropertyChanged += Lambda;
+                effectsViewModel.PropertyChanged += OnTargetChanged;
                 var target = effectsViewModel.Target;
                 // Only flag modifications are yes/no values. Every other modification target is
                 // edited as plain data.
