@@ -17,8 +17,7 @@ namespace NeocronSuite.Plugins.ContentEditor.Views
         /// </summary>
         private void EntryList_InitializingNewItem(object sender, InitializingNewItemEventArgs e)
         {
-            var model = DataContext as ViewModels.GeneralEditorViewModel;
-            model?.AddCommand?.Execute(null);
+            (DataContext as ViewModels.GeneralEditorViewModel)?.AddCommand?.Execute(null);
         }
     }
 }

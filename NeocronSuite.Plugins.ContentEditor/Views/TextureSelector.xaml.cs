@@ -20,8 +20,7 @@ namespace NeocronSuite.Plugins.ContentEditor.Views
 
         private void TextureCatalogue_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var viewModel = TextureControl.TextureCatalogue.SelectedItem as TextureViewModel;
-            SelectedTexture = viewModel;
+            SelectedTexture = TextureControl.TextureCatalogue.SelectedItem as TextureViewModel;
         }
     }
 }

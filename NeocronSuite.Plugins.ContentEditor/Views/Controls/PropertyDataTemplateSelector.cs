@@ -68,10 +68,9 @@ namespace NeocronSuite.Plugins.ContentEditor.Views.Controls
                 }
                 ;
                 effectsViewModel.PropertyChanged += OnTargetChanged;
-                var target = effectsViewModel.Target;
                 // Only flag modifications are yes/no values. Every other modification target is
                 // edited as plain data.
-                switch (target)
+                switch (effectsViewModel.Target)
                 {
                     case ModificationTargets.FlagsModifications:
                         return BooleanDataTemplate;
