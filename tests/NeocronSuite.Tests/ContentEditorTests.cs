@@ -24,7 +24,7 @@ namespace NeocronSuite.Tests
     public class ContentEditorTests
     {
         /// <summary>
-        /// Job 27: a definition file of the active file system opened in the general editor, an
+        /// A definition file of the active file system opened in the general editor, an
         /// entry added and saved back into the file.
         /// </summary>
         [Fact]
@@ -140,7 +140,7 @@ namespace NeocronSuite.Tests
         }
 
         /// <summary>
-        /// Job 28: a slot added to a family of the rule set takes the smallest free slot number.
+        /// A slot added to a family of the rule set takes the smallest free slot number.
         /// </summary>
         [Fact]
         public void RuleSetSlotIsAdded()
