@@ -51,28 +51,28 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.Services {
         /// busy action, so callers must not read FileSystem or ExplorerViewModel straight away.
         /// </summary>
         public MountedFileSystem OpenStorage(string path, VirtualSystemType virtualSystemType, string section, bool setAsStandard = false, bool syncronous = false) {
-            var tp = GetFileSystemType(virtualSystemType);
+            var fileSystemType = GetFileSystemType(virtualSystemType);
             var result = new MountedFileSystem();
 
             if (!syncronous) {
                 DoBusyAction(() => {
-                    ProcessStorage(path, section, setAsStandard, tp, result);
+                    ProcessStorage(path, section, setAsStandard, fileSystemType, result);
                 }, text: "Mounting file system...");
             }
             else {
-                ProcessStorage(path, section, setAsStandard, tp, result);
+                ProcessStorage(path, section, setAsStandard, fileSystemType, result);
             }
 
             return result;
         }
 
         /// <summary>
-        /// Precondition: tp must not be null, otherwise CreateInstance throws. Setting FileSystem
-        /// on result attaches its change handler.
+        /// Precondition: fileSystemType must not be null, otherwise CreateInstance throws. Setting
+        /// FileSystem on result attaches its change handler.
         /// </summary>
-        private void ProcessStorage(string path, string section, bool setAsStandard, Type tp, MountedFileSystem result) {
+        private void ProcessStorage(string path, string section, bool setAsStandard, Type fileSystemType, MountedFileSystem result) {
             SetIsBusy(true);
-            var fileSystem = (IVirtualFileSystem)Activator.CreateInstance(tp);
+            var fileSystem = (IVirtualFileSystem)Activator.CreateInstance(fileSystemType);
             fileSystem.BasePath = path;
             fileSystem.TrackExternalChanges = true;
             if (fileSystem.StorageType == VirtualSystemType.WebIO) {
@@ -131,8 +131,8 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.Services {
         /// </summary>
         public MountedFileSystem GetActiveFileSystem() {
             if (_mountedVirtualFileSystems == null) return null;
-            foreach (var kvp in _mountedVirtualFileSystems) {
-                if (kvp.IsDefault) return kvp;
+            foreach (var entry in _mountedVirtualFileSystems) {
+                if (entry.IsDefault) return entry;
             }
             return null;
         }
@@ -150,17 +150,17 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.Services {
         /// flag and saves nothing. Non-web stores save "Default" as their section.
         /// </summary>
         public void SetDefault(MountedFileSystem mountedFileSystem) {
-            foreach (var kvp in _mountedVirtualFileSystems) {
-                if (ReferenceEquals(mountedFileSystem, kvp)) {
+            foreach (var entry in _mountedVirtualFileSystems) {
+                if (ReferenceEquals(mountedFileSystem, entry)) {
                     _settings.StandardPath = mountedFileSystem.FileSystem.BasePath;
                     _settings.VirtualSystemType = mountedFileSystem.FileSystem.StorageType;
                     _settings.TargetSection = mountedFileSystem.FileSystem.StorageType == VirtualSystemType.WebIO ? ((dynamic)mountedFileSystem.FileSystem).TargetSection : "Default";
                     SettingsManager.SaveSettings(_settings);
-                    kvp.IsDefault = true;
-                    IoC.Get<IDefinitionPoolService>().SetDefaultFileSystem(kvp.FileSystem);
+                    entry.IsDefault = true;
+                    IoC.Get<IDefinitionPoolService>().SetDefaultFileSystem(entry.FileSystem);
                 }
                 else {
-                    kvp.IsDefault = false;
+                    entry.IsDefault = false;
                 }
             }
         }
