@@ -234,13 +234,13 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.ViewModel
                 foreach (var file in files)
                 {
                     count++;
-                    var fileProgress = file.FilePath;
+                    var filePath = file.FilePath;
                     // Entries reported with a leading dot are stripped of it so their tree paths
                     // match the prefix-plus-path form that the mapper builds. The lookup in the
                     // item callback depends on this match.
-                    if (fileProgress.StartsWith("."))
-                    { fileProgress = fileProgress.Substring(1, fileProgress.Length - 1); }
-                    var path = SelectProviderExtensions.FILE_SYSTEM_PATH_STRING + fileProgress;
+                    if (filePath.StartsWith("."))
+                    { filePath = filePath.Substring(1, filePath.Length - 1); }
+                    var path = SelectProviderExtensions.FILE_SYSTEM_PATH_STRING + filePath;
 
                     try
                     {
@@ -388,14 +388,14 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.ViewModel
                 ListItems = ((TreeStructureRootItem)listItemSender).Children;
                 _sourceListItems = new ObservableCollection<TreeStructureItem>(ListItems);
                 SelectedItem = listItemSender;
-                SortListView();
+                FilterListView();
             }
             else if (listItemSender is TreeStructureNodeItem)
             {
                 ListItems = ((TreeStructureNodeItem)listItemSender).Children;
                 _sourceListItems = new ObservableCollection<TreeStructureItem>(ListItems);
                 SelectedItem = listItemSender;
-                SortListView();
+                FilterListView();
             }
             else
             {
@@ -523,7 +523,7 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.ViewModel
                 // A snapshot of the folder contents is kept so the search filter can be reapplied
                 // and relaxed without changing the tree's own child collection.
                 _sourceListItems = new ObservableCollection<TreeStructureItem>(ListItems);
-                SortListView();
+                FilterListView();
                 return;
             }
 
@@ -531,11 +531,11 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.ViewModel
             {
                 ListItems = ((TreeStructureRootItem)item).Children;
                 _sourceListItems = new ObservableCollection<TreeStructureItem>(ListItems);
-                SortListView();
+                FilterListView();
             }
         }
 
-        private void SortListView()
+        private void FilterListView()
         {
             try
             {
