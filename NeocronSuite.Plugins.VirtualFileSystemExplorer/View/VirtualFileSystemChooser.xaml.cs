@@ -27,9 +27,9 @@ namespace NeocronSuite.Plugins.VirtualFileSystemExplorer.View
         private void ButtonBase_OnClick(object sender, RoutedEventArgs e)
         {
             FolderBrowserDialog dlg = new FolderBrowserDialog();
-            var r = dlg.ShowDialog();
+            var result = dlg.ShowDialog();
             // Any other dialog result is taken as a selection, even if SelectedPath is empty.
-            if (r == System.Windows.Forms.DialogResult.Abort || r == System.Windows.Forms.DialogResult.Cancel)
+            if (result == System.Windows.Forms.DialogResult.Abort || result == System.Windows.Forms.DialogResult.Cancel)
             {
                 this.Close();
                 return;
