@@ -169,7 +169,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
                             // The collection is replaced on the UI thread because it is bound to
                             // the view; the projection above is deferred and only runs inside this
                             // call.
-                            ExecuteInUiThread((Action)(() =>
+                            ExecuteInUiThread(() =>
                             {
                                 DynamicScripts = new ObservableCollection<DynamicScriptViewModel>(dynamicScriptViewModels);
                                 // Setting the properties in the initializer marks each script
@@ -178,7 +178,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
                                 {
                                     script.IsDirty = false;
                                 }
-                            }), DispatcherPriority.Background);
+                            }, DispatcherPriority.Background);
                             PopupMessage("Dynamic scripts loaded.");
                         });
                 }, busyMessage: "Retrieving dynamic scripts...");
