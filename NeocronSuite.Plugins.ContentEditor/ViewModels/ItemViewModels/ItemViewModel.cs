@@ -364,7 +364,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels.ItemViewModels
 
                 if (restriction != null)
                 {
-                    List<ItemRestrictionViewModel> vms = Requirements.Where(x => x.Target != 0).ToList();
+                    List<ItemRestrictionViewModel> vms = Requirements.Where(x => x.Target != RequirementTargets.None).ToList();
                     restriction.NumberOfRestrictions = vms.Count;
                     for (int i = 0; i < restriction.NumberOfRestrictions; i++)
                     {
