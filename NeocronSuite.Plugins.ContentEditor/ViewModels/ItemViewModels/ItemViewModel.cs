@@ -396,7 +396,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels.ItemViewModels
                         vms.Remove(vm);
                     }
                      
-                    //2 Clear remaining restrictions
+                    // Clear remaining restrictions
                     for (int i = restriction.NumberOfRestrictions; i < 8; i++)
                     {
                         var propInfoTarget = restriction.GetType().GetProperty($"Target{i + 1}");
@@ -405,7 +405,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels.ItemViewModels
                         propInfoFactor.SetValue(restriction, 0);
                     }
 
-                    //3 set not dirty
+                    // set not dirty
                     foreach (var itemRestrictionViewModel in Requirements)
                     {
                         itemRestrictionViewModel.IsDirty = false;
