@@ -349,8 +349,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels.ItemViewModels
             {
                 // All eight rows wrap the same restriction object, so the first row's DataObject
                 // stands for the whole record.
-                var fallbackObject = Requirements?.FirstOrDefault()?.DataObject;
-                ItemRestriction restriction = fallbackObject as ItemRestriction;
+                ItemRestriction restriction = Requirements?.FirstOrDefault()?.DataObject as ItemRestriction;
                 // A restriction created by EnrichRestrictions is not yet in the pool; it is added
                 // here, so an item that never had requirements gains a record only once one is
                 // edited.
