@@ -173,8 +173,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
             var newDamage = new Damage();
             var existingDmgIds = EditorViewModel.DamageDefinitions.Select(entry => entry.Identifier).ToList();
             // Find the lowest number starting at 1
-            var index = Enumerable.Range(1, Int32.MaxValue).Except(existingDmgIds).First();
-            newDamage.Identifier = index;
+            newDamage.Identifier = Enumerable.Range(1, Int32.MaxValue).Except(existingDmgIds).First();
             // The new entry goes into the shared definitions first, so later calls see its id as
             // taken.
             EditorViewModel.DamageDefinitions.Add(newDamage);
