@@ -242,17 +242,16 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels.ItemViewModels
                 {
                     restriction = new ItemRestriction {Identifier = Item.Identifier, IsActive = true};
                 }
-                var r = restriction;
 
                 //Skills
-                Requirements.Add(new ItemRestrictionViewModel(r, 1, "Target", "Factor"));
-                Requirements.Add(new ItemRestrictionViewModel(r, 2, "Target", "Factor"));
-                Requirements.Add(new ItemRestrictionViewModel(r, 3, "Target", "Factor"));
-                Requirements.Add(new ItemRestrictionViewModel(r, 4, "Target", "Factor"));
-                Requirements.Add(new ItemRestrictionViewModel(r, 5, "Target", "Factor"));
-                Requirements.Add(new ItemRestrictionViewModel(r, 6, "Target", "Factor"));
-                Requirements.Add(new ItemRestrictionViewModel(r, 7, "Target", "Factor"));
-                Requirements.Add(new ItemRestrictionViewModel(r, 8, "Target", "Factor"));
+                Requirements.Add(new ItemRestrictionViewModel(restriction, 1, "Target", "Factor"));
+                Requirements.Add(new ItemRestrictionViewModel(restriction, 2, "Target", "Factor"));
+                Requirements.Add(new ItemRestrictionViewModel(restriction, 3, "Target", "Factor"));
+                Requirements.Add(new ItemRestrictionViewModel(restriction, 4, "Target", "Factor"));
+                Requirements.Add(new ItemRestrictionViewModel(restriction, 5, "Target", "Factor"));
+                Requirements.Add(new ItemRestrictionViewModel(restriction, 6, "Target", "Factor"));
+                Requirements.Add(new ItemRestrictionViewModel(restriction, 7, "Target", "Factor"));
+                Requirements.Add(new ItemRestrictionViewModel(restriction, 8, "Target", "Factor"));
         }
 
         protected virtual void EnrichReferencedItems()
