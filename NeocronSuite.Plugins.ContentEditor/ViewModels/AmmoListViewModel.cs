@@ -50,15 +50,15 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
         {
             if (Ammo.Item == null)
                 return;
-            var cName = "weapon";
-            var sb = "/set gm_createitemnumslots 5" + Environment.NewLine;
-            sb += "/set gm_createitemquality 255" + Environment.NewLine;
-            sb += string.Format(
+            var scriptName = "weapon";
+            var script = "/set gm_createitemnumslots 5" + Environment.NewLine;
+            script += "/set gm_createitemquality 255" + Environment.NewLine;
+            script += string.Format(
                 "/set gm_createitem {0}{1}"
                 , Ammo.Item.Identifier
                 , Environment.NewLine
                 );
-            StaticContentResources.CreateScript(cName, sb);
+            StaticContentResources.CreateScript(scriptName, script);
 
         }
 
