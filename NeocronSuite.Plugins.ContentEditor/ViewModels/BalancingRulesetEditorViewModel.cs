@@ -443,14 +443,14 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
 
             // Except removes identifiers already in use, and the SelectMany/Where join maps each
             // remaining identifier back to its family object.
-            var _availableFamilies = families.Select(x => x.Identifier).ToList().Except(existingFamiliyIds).ToList().SelectMany(availableFamilyId => families, (availableFamilyId, family) => new
+            var availableFamilies = families.Select(x => x.Identifier).ToList().Except(existingFamiliyIds).ToList().SelectMany(availableFamilyId => families, (availableFamilyId, family) => new
             {
                 availableFamilyId,
                 family
                 }).Where( d => d.family.Identifier == d.availableFamilyId ).Select(d => d.family).ToList();
 
 
-            AvailableFamilies= new ObservableCollection<WeaponFamily>(_availableFamilies);
+            AvailableFamilies= new ObservableCollection<WeaponFamily>(availableFamilies);
         }
 
         protected override void ApplicationIsClosing(AppClosingEventArgs appClosingEventArgs)
