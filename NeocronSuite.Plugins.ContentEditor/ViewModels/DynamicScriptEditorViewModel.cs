@@ -143,16 +143,16 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
                             // is used, which matches the Server just set.
                             var sourceServer = string.IsNullOrWhiteSpace(serverName) ? Servers.FirstOrDefault() : serverName;
                             PopupMessage($"Requesting dynamic scripts from '{sourceServer}'...");
-                            var sourceSceenRequest = NeocronBackend.DynamicContentManagement.GetDynamicScripts(
+                            var sourceScriptsRequest = NeocronBackend.DynamicContentManagement.GetDynamicScripts(
                                 x.CurrentSession.Token, sourceServer);
-                            if (!sourceSceenRequest.RequestSucceeded)
+                            if (!sourceScriptsRequest.RequestSucceeded)
                             {
                                 PopupMessage($"Failed to request script from '{sourceServer}'...");
                                 return;
                             }
                             // Size is the character count over 1024 rounded to two places, e.g.
                             // 3000 characters gives "2.93 KB".
-                            var dynamicScriptViewModels = sourceSceenRequest.Scripts.Select(script =>
+                            var dynamicScriptViewModels = sourceScriptsRequest.Scripts.Select(script =>
                                 new DynamicScriptViewModel()
                                 {
                                     Id = script.Id,
