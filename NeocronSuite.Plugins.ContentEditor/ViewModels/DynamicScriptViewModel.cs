@@ -181,7 +181,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
             // The random part of the file name, the first group of a new GUID, keeps two edits of
             // the same script from sharing a name, so a returned Save can be matched to this edit
             // only.
-            var imagecontent = new HandleContentMessage()
+            var editContentMessage = new HandleContentMessage()
             {
                 Type = PluginMessageType.Edit,
                 Name = $"dynamic_{Server}_{Id}_{Guid.NewGuid().ToString().Split('-')[0]}.lua",
@@ -190,8 +190,8 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
             };
             // Kept so ProcessMessage can tell which returned Save belongs to this script; a later
             // edit replaces it.
-            _editContentMessage = imagecontent;
-            RequestAction(imagecontent);
+            _editContentMessage = editContentMessage;
+            RequestAction(editContentMessage);
         }
 
         private void DeleteCommand_OnExecution(object sender, UiCommandEventArgs<object> e)
