@@ -47,10 +47,10 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
         {
             // Only textures flagged dirty count as unsaved; the dialog is skipped when none are
             // dirty, so closing is not interrupted.
-            var togglesThatNeedsSave = TextureManager.Textures.Where(texture => texture.IsDirty).ToList();
+            var texturesThatNeedsSave = TextureManager.Textures.Where(texture => texture.IsDirty).ToList();
             // In the format string {0} is the line break and {1} the count, so three dirty
             // textures read "There are still 3 unsaved change(s)".
-            if (togglesThatNeedsSave.Count > 0 && MessageBox.Show(string.Format("There are still {1} unsaved change(s) in the Texture Manager, but be careful these changes can not be made undone.{0}Do you want to save your changes?", Environment.NewLine, togglesThatNeedsSave.Count), "Texture Manager", MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
+            if (texturesThatNeedsSave.Count > 0 && MessageBox.Show(string.Format("There are still {1} unsaved change(s) in the Texture Manager, but be careful these changes can not be made undone.{0}Do you want to save your changes?", Environment.NewLine, texturesThatNeedsSave.Count), "Texture Manager", MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
             {
                 DoBusyAction(() => { TextureManager.Persist(); });
             }
