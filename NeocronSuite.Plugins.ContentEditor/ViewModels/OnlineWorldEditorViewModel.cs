@@ -208,7 +208,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
             }, null, "Retrieving server worlds...", false);
         }
 
-        private string GetWorldName(SessionService x, World world, string sourceServer)
+        private string GetWorldName(SessionService sessionService, World world, string sourceServer)
         {
             try
             {
@@ -227,7 +227,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
                     if (serv == null)
                         return "N / A";
 
-                    var owners = NeocronSuite.Core.Services.NeocronBackend.DefinitionProvider.GetWorldDefinitionsBy(x.CurrentSession.Token,
+                    var owners = NeocronSuite.Core.Services.NeocronBackend.DefinitionProvider.GetWorldDefinitionsBy(sessionService.CurrentSession.Token,
                         NeocronSuite.Core.DefinitionProvider.SearchWorldDefinitionBy.Identifier, world.Id.ToString(), serv.VirtualFileSystemSection);
                     // No matching definition is also taken to mean "APPARTMENT".
                     if (!owners.Worlds.Any())
@@ -237,10 +237,10 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
                 
                 // This is a linear scan of all definitions for each world. The parallel query runs
                 // once for Any and again for FirstOrDefault.
-                var od = WorldDefinitions.AsParallel().Where(sector => sector.Identifier == world.Id);
-                if (!od.Any())
+                var matchingDefinitions = WorldDefinitions.AsParallel().Where(sector => sector.Identifier == world.Id);
+                if (!matchingDefinitions.Any())
                     return "APPARTMENT";
-                return od.FirstOrDefault().Name;
+                return matchingDefinitions.FirstOrDefault().Name;
             }
             catch (Exception)
             {
