@@ -189,13 +189,13 @@ namespace NeocronSuite.Plugins.ContentEditor.ViewModels
             }
         }
         private int _type;
-        private WorldType _type1;
+        private WorldType _worldType;
         private ObservableCollection<WorldType> _worldTypes;
 
         public WorldType Type
         {
-            get { return _type1; }
-            set { _type1 = value;
+            get { return _worldType; }
+            set { _worldType = value;
                 Notify(()=>Type);
             }
         }
