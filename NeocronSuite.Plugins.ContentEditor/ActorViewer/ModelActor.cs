@@ -239,13 +239,13 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                 System.IO.BinaryReader br = new System.IO.BinaryReader(fileStream,System.Text.Encoding.ASCII);
                 // A wrong type tag or version closes the reader, and with it the underlying
                 // stream, before returning false.
-                if (((UInt32)br.ReadUInt32()) != GE_BODY_FILE_TYPE)
+                if (br.ReadUInt32() != GE_BODY_FILE_TYPE)
                 {
                     br.Close();
                     return false;
                 }
 
-                if (((UInt32)br.ReadUInt32()) != GE_BODY_FILE_VERSION)
+                if (br.ReadUInt32() != GE_BODY_FILE_VERSION)
                 {
                     br.Close();
                     return false;
