@@ -404,7 +404,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                 FileWriter.Write(System.Text.Encoding.ASCII.GetBytes(Entry.Name), 0, Entry.Name.Length);
             // BinaryWriter.Write(char) with ASCII encoding emits one byte, giving the NUL that the
             // stored length +1 counts.
-            FileWriter.Write((char)'\0');
+            FileWriter.Write('\0');
             FileWriter.Write(Entry.Time);
             FileWriter.Write(Entry.AttributeFlags);
             FileWriter.Write(Entry.Size);
