@@ -213,13 +213,13 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                 return false;
             }
 
-            BinaryWriter br = new BinaryWriter(headerStream);
+            BinaryWriter bw = new BinaryWriter(headerStream);
 
-            br.Write(1381253953u);
+            bw.Write(1381253953u);
 
-            br.Write(241u);
-            br.Write(1);
-            br.Write(MotionCount);
+            bw.Write(241u);
+            bw.Write(1);
+            bw.Write(MotionCount);
 
             return (true);
         }
@@ -583,14 +583,14 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
         /// </summary>
         public Point3D getModelMiddlePoint()
         {
-            Point3D t, t2;
-            actorBody.BoundingBox(out t, out t2);
-            Vector3D middle = Point3D.Subtract(t2, t);
+            Point3D min, max;
+            actorBody.BoundingBox(out min, out max);
+            Vector3D middle = Point3D.Subtract(max, min);
 
             return new Point3D(
-                t.X + middle.X / 2, 
-                t.Y + middle.Y / 2, 
-                t.Z + middle.Z / 2);
+                min.X + middle.X / 2, 
+                min.Y + middle.Y / 2, 
+                min.Z + middle.Z / 2);
         }
 
         public Int32Collection ModelTriangleIndices(int MaterialIndex)
@@ -612,23 +612,23 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
         /// </summary>
         public void getBoundingBox(out Point3DCollection verticies, out Int32Collection triangles)
         {
-            Point3D t, t2;
-            actorBody.BoundingBox(out t, out t2);
+            Point3D min, max;
+            actorBody.BoundingBox(out min, out max);
 
             verticies = new Point3DCollection();
             triangles = new Int32Collection();
 
             //1
-            Point3D tmp = new Point3D(t.X, t.Y, t.Z);
+            Point3D tmp = new Point3D(min.X, min.Y, min.Z);
             verticies.Add(tmp);
             //2
-            tmp = new Point3D(t.X, t2.Y, t.Z);
+            tmp = new Point3D(min.X, max.Y, min.Z);
             verticies.Add(tmp);
             //3
-            tmp = new Point3D(t2.X, t.Y, t.Z);
+            tmp = new Point3D(max.X, min.Y, min.Z);
             verticies.Add(tmp);
             //4
-            tmp = new Point3D(t2.X, t2.Y, t.Z);
+            tmp = new Point3D(max.X, max.Y, min.Z);
             verticies.Add(tmp);
 
             //dreieck1

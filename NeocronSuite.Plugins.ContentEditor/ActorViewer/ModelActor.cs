@@ -36,10 +36,10 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
         {
             byte[] structBytes = br.ReadBytes(Marshal.SizeOf(typeof(GenesisVector3D)));
             System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc(structBytes, System.Runtime.InteropServices.GCHandleType.Pinned);
-            GenesisVector3D stuff = (GenesisVector3D)Marshal.PtrToStructure(handle.AddrOfPinnedObject(), typeof(GenesisVector3D));
+            GenesisVector3D vector = (GenesisVector3D)Marshal.PtrToStructure(handle.AddrOfPinnedObject(), typeof(GenesisVector3D));
             // The handle must be freed or the byte array stays pinned for the life of the process.
             handle.Free();
-            return stuff;
+            return vector;
         }
 
         public System.Windows.Media.Media3D.Point3D toPoint3d()
@@ -80,9 +80,9 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
             {
                 byte[] structBytes = br.ReadBytes(Marshal.SizeOf(typeof(geBody_Bone)));
                 System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc(structBytes, System.Runtime.InteropServices.GCHandleType.Pinned);
-                geBody_Bone stuff = (geBody_Bone)Marshal.PtrToStructure(handle.AddrOfPinnedObject(), typeof(geBody_Bone));
+                geBody_Bone bone = (geBody_Bone)Marshal.PtrToStructure(handle.AddrOfPinnedObject(), typeof(geBody_Bone));
                 handle.Free();
-                return stuff;
+                return bone;
             }
         };
 
