@@ -292,8 +292,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
             TranslationList = new System.Collections.ArrayList(count);
             for (int i=0; i < count; i++)
             {
-                geVKFrame Temp = new geVKFrame();
-                TranslationList.Add(Temp);
+                TranslationList.Add(new geVKFrame());
             }
             // FrameSize is worked out here but never used for reading; only the interpolation
             // check has any effect.
@@ -378,8 +377,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
             RotationList = new System.Collections.ArrayList(count);
             for (int i = 0; i < count; i++)
             {
-                QKeyframe Temp = new QKeyframe();
-                RotationList.Add(Temp);
+                RotationList.Add(new QKeyframe());
             }
             int FrameSize = 0;
             switch (Interpolation)
