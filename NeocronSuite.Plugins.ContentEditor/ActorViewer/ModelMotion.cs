@@ -322,22 +322,22 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
             // First pass: all key times, stored as contiguous floats.
             for(int i=0; i < count; i++)
             {
-                geVKFrame Temp = (geVKFrame)TranslationList[i];
-                Temp.Time = BitConverter.ToSingle(buffer, offset);
+                geVKFrame key = (geVKFrame)TranslationList[i];
+                key.Time = BitConverter.ToSingle(buffer, offset);
                 offset += 4;
-                TranslationList[i] = Temp;
+                TranslationList[i] = key;
             }
             // Second pass: vectors in x, y, z order, after all the times.
             for(int i=0; i < count; i++)
             {
-                geVKFrame Temp = (geVKFrame)TranslationList[i];
-                Temp.V.x = BitConverter.ToSingle(buffer, offset);
+                geVKFrame key = (geVKFrame)TranslationList[i];
+                key.V.x = BitConverter.ToSingle(buffer, offset);
                 offset += 4;
-                Temp.V.y = BitConverter.ToSingle(buffer, offset);
+                key.V.y = BitConverter.ToSingle(buffer, offset);
                 offset += 4;
-                Temp.V.z = BitConverter.ToSingle(buffer, offset);
+                key.V.z = BitConverter.ToSingle(buffer, offset);
                 offset += 4;
-                TranslationList[i] = Temp;
+                TranslationList[i] = key;
             }
             return true;
         }
@@ -402,10 +402,10 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
             }
             for (int i = 0; i < count; i++)
             {
-                QKeyframe Temp = (QKeyframe)RotationList[i];
-                Temp.Time = BitConverter.ToSingle(buffer, offset);
+                QKeyframe key = (QKeyframe)RotationList[i];
+                key.Time = BitConverter.ToSingle(buffer, offset);
                 offset += 4;
-                RotationList[i] = Temp;
+                RotationList[i] = key;
             }
             // Hinge compression is checked only after the times have been read, so on rejection
             // the keys already hold their times but still have identity-free zeroed quaternions.
@@ -416,16 +416,16 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
             }
             for (int i = 0; i < count; i++)
             {
-                QKeyframe Temp = (QKeyframe)RotationList[i];
-                Temp.Q.W = BitConverter.ToSingle(buffer, offset);
+                QKeyframe key = (QKeyframe)RotationList[i];
+                key.Q.W = BitConverter.ToSingle(buffer, offset);
                 offset += 4;
-                Temp.Q.X = BitConverter.ToSingle(buffer, offset);
+                key.Q.X = BitConverter.ToSingle(buffer, offset);
                 offset += 4;
-                Temp.Q.Y = BitConverter.ToSingle(buffer, offset);
+                key.Q.Y = BitConverter.ToSingle(buffer, offset);
                 offset += 4;
-                Temp.Q.Z = BitConverter.ToSingle(buffer, offset);
+                key.Q.Z = BitConverter.ToSingle(buffer, offset);
                 offset += 4;
-                RotationList[i] = Temp;
+                RotationList[i] = key;
             }
             return true;
         }
