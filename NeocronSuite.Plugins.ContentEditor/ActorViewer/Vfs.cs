@@ -338,8 +338,8 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                 
                 if (branch == "root")
                 {
-                    System.Text.RegularExpressions.Regex x = new System.Text.RegularExpressions.Regex(@"^\/[^\/]+$");
-                    if (x.Match(dirList[i].Path).Length > 0)
+                    System.Text.RegularExpressions.Regex childPattern = new System.Text.RegularExpressions.Regex(@"^\/[^\/]+$");
+                    if (childPattern.Match(dirList[i].Path).Length > 0)
                     {
                         node.children.Add(BuildTree(dirList, dirList[i].Name, i));
                     }
@@ -348,8 +348,8 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                 {
                     // The pattern starts at the parent's own full path, so folders of the same name
                     // under other parents do not match.
-                    System.Text.RegularExpressions.Regex x = new System.Text.RegularExpressions.Regex("^" + System.Text.RegularExpressions.Regex.Escape(dirList[index].Path) + @"\/[^\/]+$");
-                    if (x.Match(dirList[i].Path).Length > 0)
+                    System.Text.RegularExpressions.Regex childPattern = new System.Text.RegularExpressions.Regex("^" + System.Text.RegularExpressions.Regex.Escape(dirList[index].Path) + @"\/[^\/]+$");
+                    if (childPattern.Match(dirList[i].Path).Length > 0)
                     {
                         node.children.Add(BuildTree(dirList, dirList[i].Name, i));
                     }
