@@ -39,7 +39,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                 handle.Free();
                 return ret;
             }
-            public static bool ToBinaryReaderBlock(VFSHeader from, BinaryWriter bw)
+            public static bool ToBinaryWriterBlock(VFSHeader from, BinaryWriter bw)
             {
                 int rawsize = Marshal.SizeOf(from);
                 byte[] rawdatas = new byte[rawsize];
@@ -448,7 +448,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
             VFSHeady.Version = 0;
             // Placeholder header so that file data starts at the marshalled header size; it is
             // rewritten once the offsets are known.
-            VFSHeader.ToBinaryReaderBlock(VFSHeady, FileWriter);
+            VFSHeader.ToBinaryWriterBlock(VFSHeady, FileWriter);
 
             Dictionary<int, DirTree_Entry> SavedDirTree;
             if (!SaveFiles(FileWriter, out SavedDirTree)) return;
@@ -470,7 +470,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
             OutStream.Seek(0, SeekOrigin.Begin);
             VFSHeady.EndPosition = (int)EndPos;
 
-            VFSHeader.ToBinaryReaderBlock(VFSHeady, FileWriter);
+            VFSHeader.ToBinaryWriterBlock(VFSHeady, FileWriter);
             OutStream.Seek(VFSHeady.DirectoryOffset, SeekOrigin.Begin);
             FileWriter.Write(0x31305444u); // 'DT01'
             FileWriter.Write(dirsize);
