@@ -235,13 +235,13 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
                 // loadModel adds one child per material to MainModelGroup.
                 for( int i = 0 ; i < loadedActor.MaterialCount ; i++ )
                 {
-                    var m = ( GeometryModel3D )MainModelGroup.Children[i];
-                    var g = ( MeshGeometry3D )m.Geometry;
+                    var geometryModel = ( GeometryModel3D )MainModelGroup.Children[i];
+                    var mesh = ( MeshGeometry3D )geometryModel.Geometry;
                     // Clearing Positions first makes WPF see a new value even if ModelVertices
                     // returns the same collection, so the mesh redraws.
-                    g.Positions = null;
-                    g.Positions = loadedActor.ModelVertices;
-                    MainModelGroup.Children[i] = m;
+                    mesh.Positions = null;
+                    mesh.Positions = loadedActor.ModelVertices;
+                    MainModelGroup.Children[i] = geometryModel;
                 }
             }
             catch(Exception ex )
