@@ -17,7 +17,7 @@ namespace NeocronSuite.Tests
         private const BindingFlags Members = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
         /// <summary>
-        /// Job 24: an actor archive ('VF00' header, 'DT01' directory tree) is read by Vfs, nested
+        /// An actor archive ('VF00' header, 'DT01' directory tree) is read by Vfs, nested
         /// entries by their full path.
         /// </summary>
         [Fact]
