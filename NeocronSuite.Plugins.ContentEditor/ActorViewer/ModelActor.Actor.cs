@@ -619,17 +619,13 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
             triangles = new Int32Collection();
 
             //1
-            Point3D tmp = new Point3D(min.X, min.Y, min.Z);
-            verticies.Add(tmp);
+            verticies.Add(new Point3D(min.X, min.Y, min.Z));
             //2
-            tmp = new Point3D(min.X, max.Y, min.Z);
-            verticies.Add(tmp);
+            verticies.Add(new Point3D(min.X, max.Y, min.Z));
             //3
-            tmp = new Point3D(max.X, min.Y, min.Z);
-            verticies.Add(tmp);
+            verticies.Add(new Point3D(max.X, min.Y, min.Z));
             //4
-            tmp = new Point3D(max.X, max.Y, min.Z);
-            verticies.Add(tmp);
+            verticies.Add(new Point3D(max.X, max.Y, min.Z));
 
             //dreieck1
             triangles.Add(0);

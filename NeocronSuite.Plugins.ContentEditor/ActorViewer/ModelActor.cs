@@ -357,8 +357,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
             PointCollection retList = new PointCollection();
             for (int i = 0; i < loadedBody.XSkinVertexCount;i++ )
             {
-                System.Windows.Point addPoint = new System.Windows.Point(loadedBody.XSkinVertexArray[i].XU,loadedBody.XSkinVertexArray[i].XV);
-                retList.Add(addPoint);
+                retList.Add(new System.Windows.Point(loadedBody.XSkinVertexArray[i].XU,loadedBody.XSkinVertexArray[i].XV));
             }
             return retList;
         }
