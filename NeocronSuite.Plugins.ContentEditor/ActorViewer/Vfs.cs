@@ -426,8 +426,7 @@ namespace NeocronSuite.Plugins.ContentEditor.ActorViewer
         {
             int index;
             if (!FindDirectory("/", out index)) return false;
-            tree GetTree = BuildTree(SavedDirTree, "root", index);
-            SaveFileHeader(GetTree, SavedDirTree, FileWriter);
+            SaveFileHeader(BuildTree(SavedDirTree, "root", index), SavedDirTree, FileWriter);
             return true;
         }
         private void SaveToFile()
