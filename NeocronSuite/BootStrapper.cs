@@ -232,7 +232,7 @@ namespace NeocronSuite
             }.ToStructurePointer();
 
             // 0x4A is WM_COPYDATA. SendMessage blocks until the other window has handled it.
-            User32.SendMessage(wnd, (uint) 0x4A, IntPtr.Zero, cds);
+            User32.SendMessage(wnd, 0x4A, IntPtr.Zero, cds);
         }
 
         private static void CreateAssociations()

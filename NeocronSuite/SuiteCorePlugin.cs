@@ -469,7 +469,7 @@ namespace NeocronSuite
 
                 // Percentage rounded half to even. For example, Value 37 and Max 200 give 18.5,
                 // which rounds to 18.
-                var i = (int) Math.Round((float) progressBar.Value/(float) progressBar.Max*100f, 0);
+                var i = (int) Math.Round((float) progressBar.Value/progressBar.Max*100f, 0);
 
                 if (progressBar.ShowProgressBar)
                 {

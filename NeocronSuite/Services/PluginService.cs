@@ -65,7 +65,7 @@ namespace NeocronSuite.Services
             }
             else
             {
-                System.Windows.Forms.MessageBox.Show((string)"The plugins folder isn't configured. Please check the exe.config for more details.", (string)"Plugin Loader", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+                System.Windows.Forms.MessageBox.Show("The plugins folder isn't configured. Please check the exe.config for more details.", "Plugin Loader", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
             }
 
             Plugins = externalTypeLoader.LoadedTypeInstances;

@@ -32,7 +32,7 @@ namespace NeocronSuite.Views
         {
             if (e.PropertyName == "IsOpen" && !((LoginViewModel)sender).IsOpen)
             {
-                Dispatcher.BeginInvoke((System.Action)Close);
+                Dispatcher.BeginInvoke(Close);
             }
         }
 

@@ -91,7 +91,7 @@ namespace NeocronSuite.Views
         private void _hideTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             this._hideTimer.Stop();
-            this.Dispatcher.Invoke((Action)(HideMessage));
+            this.Dispatcher.Invoke(HideMessage);
         }
 
         /// <summary>
