@@ -231,8 +231,8 @@ namespace NeocronSuite
                 cbData = Marshal.SizeOf(typeof(InterProcessTextMessage))
             }.ToStructurePointer();
 
-            // 0x4A is WM_COPYDATA. SendMessage blocks until the other window has handled it.
-            User32.SendMessage(wnd, 0x4A, IntPtr.Zero, cds);
+            // SendMessage blocks until the other window has handled it.
+            User32.SendMessage(wnd, MainWindow.WmCopyData, IntPtr.Zero, cds);
         }
 
         private static void CreateAssociations()

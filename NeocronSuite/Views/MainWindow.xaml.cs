@@ -24,7 +24,7 @@ namespace NeocronSuite.Views
         /// <summary>
         /// WM_COPYDATA, used by another process to forward a file path to this window.
         /// </summary>
-        private const uint WmCopyData = 0x004A;
+        internal const uint WmCopyData = 0x004A;
 
         public MainWindow()
         {
