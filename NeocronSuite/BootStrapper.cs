@@ -158,7 +158,7 @@ namespace NeocronSuite
         }
 
 
-        private static void UseHardwareAcceleration(bool b)
+        private static void UseHardwareAcceleration(bool enabled)
         {
             try
             {
@@ -197,8 +197,8 @@ namespace NeocronSuite
                 {
                     // The ".vshost" suffix is stripped from other processes only while a debugger
                     // is attached.
-                    var n = Debugger.IsAttached ? process.ProcessName.Replace(".vshost", string.Empty) : process.ProcessName;
-                    if (n == currentProcessName
+                    var processName = Debugger.IsAttached ? process.ProcessName.Replace(".vshost", string.Empty) : process.ProcessName;
+                    if (processName == currentProcessName
                         && process.Id != currentProcess.Id)
                     {
                         var args = Environment.GetCommandLineArgs();

@@ -211,9 +211,9 @@ namespace NeocronSuite
 
             // The relative file name resolves against the current working directory and overwrites
             // any earlier layout.
-            using (var sr = new StreamWriter(LAYOUT_CONFIG))
+            using (var sw = new StreamWriter(LAYOUT_CONFIG))
             {
-                layoutSerializer.Serialize(sr);
+                layoutSerializer.Serialize(sw);
             }
         }
 
@@ -469,13 +469,13 @@ namespace NeocronSuite
 
                 // Percentage rounded half to even. For example, Value 37 and Max 200 give 18.5,
                 // which rounds to 18.
-                var i = (int) Math.Round((float) progressBar.Value/progressBar.Max*100f, 0);
+                var percentage = (int) Math.Round((float) progressBar.Value/progressBar.Max*100f, 0);
 
                 if (progressBar.ShowProgressBar)
                 {
                     // The percentage is passed on only while the bar is visible. Null hides the
                     // progress display.
-                    Statics.UpdateProgress(i);
+                    Statics.UpdateProgress(percentage);
                 }
                 else
                 {

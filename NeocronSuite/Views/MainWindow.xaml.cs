@@ -49,10 +49,10 @@ namespace NeocronSuite.Views
             switch ((uint)messageId)
             {
                 case WmCopyData:
-                    var mySTR = (COPYDATASTRUCT)System.Runtime.InteropServices.Marshal.PtrToStructure(lParam, typeof(COPYDATASTRUCT));
+                    var copyData = (COPYDATASTRUCT)System.Runtime.InteropServices.Marshal.PtrToStructure(lParam, typeof(COPYDATASTRUCT));
                     // lpData is expected to point at an InterProcessTextMessage; its Text is
                     // opened as a single file.
-                    var data = (InterProcessTextMessage)System.Runtime.InteropServices.Marshal.PtrToStructure(mySTR.lpData, typeof(InterProcessTextMessage));
+                    var data = (InterProcessTextMessage)System.Runtime.InteropServices.Marshal.PtrToStructure(copyData.lpData, typeof(InterProcessTextMessage));
                     NeocronSuite.Core.Statics.OpenFiles(new []{ data.Text});
                     break;
             }
