@@ -78,7 +78,7 @@ namespace NeocronSuite.Views
         }
 
 
-        private void ButtonBase_OnClickClone(object sender, RoutedEventArgs e)
+        private void ButtonBase_OnClickCancel(object sender, RoutedEventArgs e)
         {
             Close();
         }
